@@ -1,0 +1,197 @@
+// Stand-in for the absent Core library: a column-major DoubleMatrix of double elements. Element (i,j)
+// lives at data_[offset_ + i * rowStride_ + j * colStride_]; rows, columns, diagonals and the
+// Slice indexer give views that share the array.
+using System;
+using System.Runtime.Serialization;
+using System.Text;
+
+namespace CenterSpace.NMath.Core
+{
+  [Serializable]
+  public partial class DoubleMatrix : ICloneable, ISerializable
+  {
+    internal double[] data_;
+    internal int offset_;
+    internal int rows_;
+    internal int cols_;
+    internal int rowStride_;
+    internal int colStride_;
+
+    public DoubleMatrix( int rows, int cols ) : this( new double[rows * cols], 0, rows, cols, 1, rows ) { }
+
+    public DoubleMatrix( int rows, int cols, double value ) : this( rows, cols )
+    {
+      for ( int i = 0; i < data_.Length; ++i ) data_[i] = value;
+    }
+
+    /// <summary>A one-column matrix holding a copy of v.</summary>
+    public DoubleMatrix( DoubleVector v ) : this( v.ToArray(), 0, v.Length, 1, 1, v.Length ) { }
+
+    internal DoubleMatrix( double[] data, int offset, int rows, int cols, int rowStride, int colStride )
+    {
+      data_ = data; offset_ = offset; rows_ = rows; cols_ = cols; rowStride_ = rowStride; colStride_ = colStride;
+    }
+
+    protected DoubleMatrix( SerializationInfo info, StreamingContext context )
+    {
+      rows_ = info.GetInt32( "Rows" );
+      cols_ = info.GetInt32( "Cols" );
+      data_ = (double[])info.GetValue( "Data", typeof( double[] ) );
+      offset_ = 0; rowStride_ = 1; colStride_ = rows_;
+    }
+
+    public void GetObjectData( SerializationInfo info, StreamingContext context )
+    {
+      info.AddValue( "Rows", rows_ );
+      info.AddValue( "Cols", cols_ );
+      info.AddValue( "Data", Clone().data_ );
+    }
+
+    public int Rows { get { return rows_; } }
+    public int Cols { get { return cols_; } }
+    public DoubleDataBlock DataBlock { get { return new DoubleDataBlock( data_, offset_ ); } }
+
+    public double this[int row, int col]
+    {
+      get { return data_[Index( row, col )]; }
+      set { data_[Index( row, col )] = value; }
+    }
+
+    private int Index( int row, int col )
+    {
+      if ( row < 0 || row >= rows_ || col < 0 || col >= cols_ )
+        throw new IndexOutOfRangeException( "Matrix index (" + row + "," + col + ") out of range." );
+      return offset_ + row * rowStride_ + col * colStride_;
+    }
+
+    public DoubleMatrix this[Slice rows, Slice cols]
+    {
+      get
+      {
+        int r = SliceCount.Of( rows, rows_ ), c = SliceCount.Of( cols, cols_ );
+        if ( ( r > 0 && ( rows.First < 0 || rows.First + ( r - 1 ) * rows.Stride >= rows_ ) ) ||
+             ( c > 0 && ( cols.First < 0 || cols.First + ( c - 1 ) * cols.Stride >= cols_ ) ) )
+          throw new IndexOutOfRangeException( "Slice out of range." );
+        return new DoubleMatrix( data_, offset_ + rows.First * rowStride_ + cols.First * colStride_, r, c,
+          rowStride_ * rows.Stride, colStride_ * cols.Stride );
+      }
+      set
+      {
+        DoubleMatrix target = this[rows, cols];
+        if ( target.Rows != value.Rows || target.Cols != value.Cols )
+          throw new MismatchedSizeException( "Matrix slice assignment: sizes differ." );
+        for ( int j = 0; j < value.Cols; ++j )
+          for ( int i = 0; i < value.Rows; ++i ) target[i, j] = value[i, j];
+      }
+    }
+
+    public DoubleVector Row( int i ) { Index( i, 0 ); return new DoubleVector( data_, offset_ + i * rowStride_, cols_, colStride_ ); }
+    public DoubleVector Col( int j ) { Index( 0, j ); return new DoubleVector( data_, offset_ + j * colStride_, rows_, rowStride_ ); }
+    public DoubleVector Diagonal() { return Diagonal( 0 ); }
+
+    /// <summary>The k-th diagonal: k &gt; 0 above the main one, k &lt; 0 below it.</summary>
+    public DoubleVector Diagonal( int k )
+    {
+      int start = k >= 0 ? offset_ + k * colStride_ : offset_ - k * rowStride_;
+      int length = k >= 0 ? Math.Min( rows_, cols_ - k ) : Math.Min( rows_ + k, cols_ );
+      return new DoubleVector( data_, start, Math.Max( length, 0 ), rowStride_ + colStride_ );
+    }
+
+    public DoubleMatrix Clone()
+    {
+      DoubleMatrix m = new DoubleMatrix( rows_, cols_ );
+      for ( int j = 0; j < cols_; ++j )
+        for ( int i = 0; i < rows_; ++i ) m.data_[i + j * rows_] = this[i, j];
+      return m;
+    }
+    object ICloneable.Clone() { return Clone(); }
+
+    public void DeepenThisCopy()
+    {
+      DoubleMatrix m = Clone();
+      data_ = m.data_; offset_ = 0; rowStride_ = 1; colStride_ = rows_;
+    }
+
+    public DoubleMatrix Transpose()
+    {
+      return new DoubleMatrix( data_, offset_, cols_, rows_, colStride_, rowStride_ );
+    }
+
+    public DoubleMatrix Resize( int rows, int cols )
+    {
+      DoubleMatrix m = new DoubleMatrix( rows, cols );
+      for ( int j = 0; j < Math.Min( cols, cols_ ); ++j )
+        for ( int i = 0; i < Math.Min( rows, rows_ ); ++i ) m[i, j] = this[i, j];
+      data_ = m.data_; offset_ = 0; rows_ = rows; cols_ = cols; rowStride_ = 1; colStride_ = rows;
+      return this;
+    }
+
+    public DoubleMatrix ResizeAndClear( int rows, int cols )
+    {
+      data_ = new double[rows * cols]; offset_ = 0; rows_ = rows; cols_ = cols; rowStride_ = 1; colStride_ = rows;
+      return this;
+    }
+
+    public DoubleMatrix Set( double value )
+    {
+      for ( int j = 0; j < cols_; ++j ) Col( j ).Set( value );
+      return this;
+    }
+
+    public override bool Equals( object obj )
+    {
+      DoubleMatrix m = obj as DoubleMatrix;
+      if ( m == null || m.rows_ != rows_ || m.cols_ != cols_ ) return false;
+      for ( int j = 0; j < cols_; ++j )
+        for ( int i = 0; i < rows_; ++i ) if ( !this[i, j].Equals( m[i, j] ) ) return false;
+      return true;
+    }
+
+    public override int GetHashCode() { return Clone().Col( 0 ).GetHashCode() ^ rows_ ^ ( cols_ << 8 ); }
+
+    public override string ToString() { return ToString( "G" ); }
+
+    public string ToString( string format )
+    {
+      StringBuilder sb = new StringBuilder( rows_ + "x" + cols_ + " [" );
+      for ( int i = 0; i < rows_; ++i )
+      {
+        for ( int j = 0; j < cols_; ++j ) sb.Append( ( j > 0 ? " " : "" ) + this[i, j].ToString( format ) );
+        sb.Append( i < rows_ - 1 ? "  " : "" );
+      }
+      return sb.Append( "]" ).ToString();
+    }
+
+    private static DoubleMatrix Map( DoubleMatrix a, DoubleMatrix b, Func<double, double, double> f )
+    {
+      if ( a.Rows != b.Rows || a.Cols != b.Cols )
+        throw new MismatchedSizeException( "Matrix sizes " + a.Rows + "x" + a.Cols + " and " + b.Rows + "x" + b.Cols + " differ." );
+      DoubleMatrix r = new DoubleMatrix( a.Rows, a.Cols );
+      for ( int j = 0; j < a.Cols; ++j )
+        for ( int i = 0; i < a.Rows; ++i ) r[i, j] = f( a[i, j], b[i, j] );
+      return r;
+    }
+
+    private static DoubleMatrix Map( DoubleMatrix a, Func<double, double> f )
+    {
+      DoubleMatrix r = new DoubleMatrix( a.Rows, a.Cols );
+      for ( int j = 0; j < a.Cols; ++j )
+        for ( int i = 0; i < a.Rows; ++i ) r[i, j] = f( a[i, j] );
+      return r;
+    }
+
+    public static DoubleMatrix Add( DoubleMatrix a, DoubleMatrix b ) { return Map( a, b, ( x, y ) => x + y ); }
+    public static DoubleMatrix Subtract( DoubleMatrix a, DoubleMatrix b ) { return Map( a, b, ( x, y ) => x - y ); }
+    public static DoubleMatrix Multiply( DoubleMatrix a, double s ) { return Map( a, x => x * s ); }
+    public static DoubleMatrix Multiply( double s, DoubleMatrix a ) { return Map( a, x => s * x ); }
+    public static DoubleMatrix Divide( DoubleMatrix a, double s ) { return Map( a, x => x / s ); }
+    public static DoubleMatrix Negate( DoubleMatrix a ) { return Map( a, x => -x ); }
+
+    public static DoubleMatrix operator +( DoubleMatrix a, DoubleMatrix b ) { return Add( a, b ); }
+    public static DoubleMatrix operator -( DoubleMatrix a, DoubleMatrix b ) { return Subtract( a, b ); }
+    public static DoubleMatrix operator *( DoubleMatrix a, double s ) { return Multiply( a, s ); }
+    public static DoubleMatrix operator *( double s, DoubleMatrix a ) { return Multiply( s, a ); }
+    public static DoubleMatrix operator /( DoubleMatrix a, double s ) { return Divide( a, s ); }
+    public static DoubleMatrix operator -( DoubleMatrix a ) { return Negate( a ); }
+  }
+}
