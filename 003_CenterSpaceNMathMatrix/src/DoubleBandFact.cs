@@ -151,7 +151,7 @@ namespace CenterSpace.NMath.Matrix
       // 'N' solves A X = B with A itself, not with its transpose.
       char trans = 'N';
 
-      int info = MatrixKernel.SolveFromBandFact( (sbyte)trans, Rows, 
+      int info = MatrixKernel.MatrixDotNetBlas.SolveFromBandFact( (sbyte)trans, Rows, 
 		  lowerBandwidth_, upperBandwidth_, B.Cols, 
 			luFact_.DataBlock, luFact_.Rows, ipvt_, X.DataBlock, X.Rows );
 
@@ -341,7 +341,7 @@ namespace CenterSpace.NMath.Matrix
 
       // The kernel returns an estimate of the condition number based on the given original-matrix
       // norm. A negative result signals an invalid argument, not a real estimate.
-      double cond = MatrixKernel.CondNumberFromBandFact( (sbyte)charNorm, Rows, lowerBandwidth_, upperBandwidth_,
+      double cond = MatrixKernel.MatrixDotNetBlas.CondNumberFromBandFact( (sbyte)charNorm, Rows, lowerBandwidth_, upperBandwidth_,
         luFact_.DataBlock, luFact_.Rows, ipvt_, matrixNorm );
 
       if ( cond < 0.0 ) 
@@ -467,7 +467,7 @@ namespace CenterSpace.NMath.Matrix
 
       // The kernel factors luFact_ in place and fills ipvt_. A positive result means a zero pivot
       // was found, which IsSingular reports.
-      info_ = MatrixKernel.BandedFact( A.Rows, A.Cols, lowerBandwidth_, upperBandwidth_, 
+      info_ = MatrixKernel.MatrixDotNetBlas.BandedFact( A.Rows, A.Cols, lowerBandwidth_, upperBandwidth_, 
         luFact_.DataBlock, luFact_.Rows, ipvt_ );
       return;
     }

@@ -230,7 +230,7 @@ namespace CenterSpace.NMath.Matrix
       /// <returns>L1 condition number.</returns>
       public double ConditionNumber()
       {
-         return ConditionNumber( NormType.L1Norm );
+         return ConditionNumber( NormType.OneNorm );
       }
 
       /// <summary>
@@ -250,13 +250,13 @@ namespace CenterSpace.NMath.Matrix
 
             switch( norm )
             {
-               case NormType.L1Norm:
+               case NormType.OneNorm:
                   matrixNorm = oneNorm_;
                   // The mode character has to match the norm that was passed in. '1' selects the
                   // one-norm estimate and 'I' the infinity-norm estimate.
                   mode = '1';
                   break;
-               case NormType.InfNorm:
+               case NormType.InfinityNorm:
                   matrixNorm = infNorm_;
                   mode = 'I';
                   break;

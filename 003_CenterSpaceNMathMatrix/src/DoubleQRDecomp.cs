@@ -362,7 +362,7 @@ public class DoubleQRDecomp : System.ICloneable,
             {
                 // Row i of a wide R has zeros before column i, so the dot product runs from column
                 // i to the last column.
-                range.Set(c, Position.FromEnd, 1);
+                range.Set(c, Position.End, 1);
                 y[i] = NMathFunctions.Dot(QR_.Row(i)[range], x[range]);
                 c++;
             }

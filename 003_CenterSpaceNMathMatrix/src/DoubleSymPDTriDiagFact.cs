@@ -91,9 +91,9 @@ namespace CenterSpace.NMath.Matrix
           // caller's matrix unchanged.
           DoubleMatrix X = (DoubleMatrix)B.Clone();
 
-          double[] d = d_.DataBlock;
-          double[] e = e_.DataBlock;
-          double[] x = X.DataBlock;
+          DoubleDataBlock d = d_.DataBlock;
+          DoubleDataBlock e = e_.DataBlock;
+          DoubleDataBlock x = X.DataBlock;
           int rowsB = X.Rows;
           int rowsA = d_.Length;
 
@@ -176,8 +176,8 @@ namespace CenterSpace.NMath.Matrix
           if (!IsGood)
             return 0.0;
 
-          double[] d = d_.DataBlock;
-          double[] e = e_.DataBlock;
+          DoubleDataBlock d = d_.DataBlock;
+          DoubleDataBlock e = e_.DataBlock;
           int rowsA = d_.Length;
           // This is the norm of the original A, saved before d_ and e_ were overwritten. The
           // factors alone cannot recover it.

@@ -91,13 +91,13 @@ namespace CenterSpace.NMath.Matrix
       // The kernel overwrites the right-hand side with the solution, so it works on a copy of B.
       DoubleMatrix X = (DoubleMatrix)B.Clone();
 
-      double[] dl  = dl_.DataBlock;
-      double[] d   = d_.DataBlock;
-      double[] du  = du_.DataBlock;
-      double[] du2 = du2_.DataBlock;
+      DoubleDataBlock dl  = dl_.DataBlock;
+      DoubleDataBlock d   = d_.DataBlock;
+      DoubleDataBlock du  = du_.DataBlock;
+      DoubleDataBlock du2 = du2_.DataBlock;
       int rowsA = d_.Length;
       int[] ipvt = ipvt_;
-      double[] x = X.DataBlock;
+      DoubleDataBlock x = X.DataBlock;
       int rowsB = X.Rows;
 
       // All four factor arrays and the pivots from Factor must be passed together. A negative
@@ -208,10 +208,10 @@ namespace CenterSpace.NMath.Matrix
           throw new InvalidArgumentException("Invalid norm type in DoubleTriDiagFact::ConditionNumber.");
       }
 
-      double[] dl  = dl_.DataBlock;
-      double[] d   = d_.DataBlock;
-      double[] du  = du_.DataBlock;
-      double[] du2 = du2_.DataBlock;
+      DoubleDataBlock dl  = dl_.DataBlock;
+      DoubleDataBlock d   = d_.DataBlock;
+      DoubleDataBlock du  = du_.DataBlock;
+      DoubleDataBlock du2 = du2_.DataBlock;
       int rowsA = d_.Length;
       int[] ipvt = ipvt_;
 

@@ -266,7 +266,7 @@ namespace CenterSpace.NMath.Matrix
         result = (FloatComplexVector)x.Clone();
         char UPLO = 'U';
         char trans = 'N';
-        MatrixDotNetBlas.TriangularProduct( UPLO, trans, QR_.Cols,
+        MatrixDotNetBlas.TriangularProduct( (sbyte) UPLO, (sbyte) trans, QR_.Cols,
                                       QR_.DataBlock, QR_.Rows, result.DataBlock, result.Stride );       
       }
       else
@@ -304,7 +304,7 @@ namespace CenterSpace.NMath.Matrix
         result = (FloatComplexVector)x.Clone();
         char UPLO = 'U';
         char trans = 'T';
-        MatrixDotNetBlas.TriangularProduct( UPLO, trans, QR_.Cols,
+        MatrixDotNetBlas.TriangularProduct( (sbyte) UPLO, (sbyte) trans, QR_.Cols,
                                       QR_.DataBlock, QR_.Rows,
                                       result.DataBlock, result.Stride );
       }
@@ -421,7 +421,7 @@ namespace CenterSpace.NMath.Matrix
       FloatComplexVector result = (FloatComplexVector)x.Clone();
       // The upper triangle of QR_ is used as a square triangle of order cols, which relies on rows
       // >= cols as checked above.
-      DotNetBlas.SolveTriSystem(UPLO, transa, result.Length, 1,
+      DotNetBlas.SolveTriSystem((sbyte) UPLO, (sbyte) transa, result.Length, 1,
                         QR_.DataBlock, QR_.Rows, result.DataBlock, result.Length);
       return result;
     }

@@ -350,7 +350,7 @@ namespace CenterSpace.NMath.Matrix
     /// </remarks>
     public float ConditionNumber()
     {
-      return ConditionNumber(NormType.One);
+      return ConditionNumber(NormType.OneNorm);
     }
 
     /// <summary>
@@ -421,12 +421,12 @@ namespace CenterSpace.NMath.Matrix
       // character that selects it in the native call. Any other norm type throws.
       switch ( norm )
       {
-        case NormType.One :
+        case NormType.OneNorm :
           // If Factor ran with estimateCond false, this holds -1 rather than a real norm.
           mat_norm = oneNorm_;
           trans = (sbyte)'1';
           break;
-        case NormType.Infinity :
+        case NormType.InfinityNorm :
           mat_norm = infNorm_;
           trans = (sbyte)'I';
           break;

@@ -85,8 +85,18 @@ namespace CenterSpace.NMath.Core
       }
     }
 
-    public DoubleComplexVector Row( int i ) { Index( i, 0 ); return new DoubleComplexVector( data_, offset_ + i * rowStride_, cols_, colStride_ ); }
-    public DoubleComplexVector Col( int j ) { Index( 0, j ); return new DoubleComplexVector( data_, offset_ + j * colStride_, rows_, rowStride_ ); }
+    public DoubleComplexVector Row( int i )
+    {
+      if ( i < 0 || i >= rows_ ) throw new IndexOutOfRangeException( "Row " + i + " out of range." );
+      return new DoubleComplexVector( data_, offset_ + i * rowStride_, cols_, colStride_ );
+    }
+
+    public DoubleComplexVector Col( int j )
+    {
+      if ( j < 0 || j >= cols_ ) throw new IndexOutOfRangeException( "Column " + j + " out of range." );
+      return new DoubleComplexVector( data_, offset_ + j * colStride_, rows_, rowStride_ );
+    }
+
     public DoubleComplexVector Diagonal() { return Diagonal( 0 ); }
 
     /// <summary>The k-th diagonal: k &gt; 0 above the main one, k &lt; 0 below it.</summary>

@@ -30,13 +30,13 @@ namespace CenterSpace.NMath.Core
 
     public DoubleComplexVector( SerializationInfo info, StreamingContext context )
     {
-      data_ = (DoubleComplex[])info.GetValue( "Data", typeof( DoubleComplex[] ) );
+      data_ = (DoubleComplex[])info.GetValue( "Elements", typeof( DoubleComplex[] ) );
       offset_ = 0; length_ = data_.Length; stride_ = 1;
     }
 
     public void GetObjectData( SerializationInfo info, StreamingContext context )
     {
-      info.AddValue( "Data", ToArray() );
+      info.AddValue( "Elements", ToArray() );
     }
 
     public int Length { get { return length_; } }

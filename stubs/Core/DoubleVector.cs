@@ -30,13 +30,13 @@ namespace CenterSpace.NMath.Core
 
     public DoubleVector( SerializationInfo info, StreamingContext context )
     {
-      data_ = (double[])info.GetValue( "Data", typeof( double[] ) );
+      data_ = (double[])info.GetValue( "Elements", typeof( double[] ) );
       offset_ = 0; length_ = data_.Length; stride_ = 1;
     }
 
     public void GetObjectData( SerializationInfo info, StreamingContext context )
     {
-      info.AddValue( "Data", ToArray() );
+      info.AddValue( "Elements", ToArray() );
     }
 
     public int Length { get { return length_; } }

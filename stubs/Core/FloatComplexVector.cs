@@ -30,13 +30,13 @@ namespace CenterSpace.NMath.Core
 
     public FloatComplexVector( SerializationInfo info, StreamingContext context )
     {
-      data_ = (FloatComplex[])info.GetValue( "Data", typeof( FloatComplex[] ) );
+      data_ = (FloatComplex[])info.GetValue( "Elements", typeof( FloatComplex[] ) );
       offset_ = 0; length_ = data_.Length; stride_ = 1;
     }
 
     public void GetObjectData( SerializationInfo info, StreamingContext context )
     {
-      info.AddValue( "Data", ToArray() );
+      info.AddValue( "Elements", ToArray() );
     }
 
     public int Length { get { return length_; } }

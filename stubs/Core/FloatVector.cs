@@ -30,13 +30,13 @@ namespace CenterSpace.NMath.Core
 
     public FloatVector( SerializationInfo info, StreamingContext context )
     {
-      data_ = (float[])info.GetValue( "Data", typeof( float[] ) );
+      data_ = (float[])info.GetValue( "Elements", typeof( float[] ) );
       offset_ = 0; length_ = data_.Length; stride_ = 1;
     }
 
     public void GetObjectData( SerializationInfo info, StreamingContext context )
     {
-      info.AddValue( "Data", ToArray() );
+      info.AddValue( "Elements", ToArray() );
     }
 
     public int Length { get { return length_; } }
