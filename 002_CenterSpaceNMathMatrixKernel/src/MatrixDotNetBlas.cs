@@ -67,6 +67,11 @@ namespace CenterSpace.NMath.MatrixKernel {
 
         private static int Lwork( double q ) { return Math.Max( 1, (int)q ); }
 
+        // Reference LAPACK's xerbla prints and stops the process on a bad argument instead of
+        // returning a negative info. The one bad argument the callers can send is the norm -1 they
+        // store when no norm was computed, so the condition routines return LAPACK's info for it
+        // (minus the position of ANORM) themselves.
+
         #region Band LU (?gbtrf, ?gbtrs, ?gbcon)
 
         [DllImport( Lapack )] private static extern unsafe void dgbtrf_( in int m, in int n, in int kl, in int ku, double* ab, in int ldab, int* ipiv, out int info );
@@ -156,6 +161,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// </summary>
         public static unsafe double CondNumberFromBandFact( sbyte norm, int n, int kl, int ku, DoubleDataBlock ab, int ldab, int[] ipvt, double anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             double rcond;
             fixed ( double* a = ab.Data, w = new double[3 * n] ) fixed ( int* p = Plus1( ipvt ), iw = new int[n] )
@@ -164,6 +170,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromBandFact( sbyte norm, int n, int kl, int ku, FloatDataBlock ab, int ldab, int[] ipvt, float anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             float rcond;
             fixed ( float* a = ab.Data, w = new float[3 * n] ) fixed ( int* p = Plus1( ipvt ), iw = new int[n] )
@@ -172,6 +179,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe double CondNumberFromBandFact( sbyte norm, int n, int kl, int ku, DoubleComplexDataBlock ab, int ldab, int[] ipvt, double anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             double rcond;
             fixed ( DoubleComplex* a = ab.Data, w = new DoubleComplex[2 * n] ) fixed ( double* rw = new double[n] ) fixed ( int* p = Plus1( ipvt ) )
@@ -180,6 +188,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromBandFact( sbyte norm, int n, int kl, int ku, FloatComplexDataBlock ab, int ldab, int[] ipvt, float anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             float rcond;
             fixed ( FloatComplex* a = ab.Data, w = new FloatComplex[2 * n] ) fixed ( float* rw = new float[n] ) fixed ( int* p = Plus1( ipvt ) )
@@ -274,6 +283,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// <summary>Reciprocal condition estimate ('1' or 'I'); negative is info for a bad argument.</summary>
         public static unsafe double CondNumberFromTriDiagLU( sbyte norm, int n, DoubleDataBlock dl, DoubleDataBlock d, DoubleDataBlock du, DoubleDataBlock du2, int[] ipvt, double anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             double rcond;
             fixed ( double* pl = dl.Data, pd = d.Data, pu = du.Data, pu2 = du2.Data, w = new double[2 * n] ) fixed ( int* p = Plus1( ipvt ), iw = new int[n] )
@@ -282,6 +292,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromTriDiagLU( sbyte norm, int n, FloatDataBlock dl, FloatDataBlock d, FloatDataBlock du, FloatDataBlock du2, int[] ipvt, float anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             float rcond;
             fixed ( float* pl = dl.Data, pd = d.Data, pu = du.Data, pu2 = du2.Data, w = new float[2 * n] ) fixed ( int* p = Plus1( ipvt ), iw = new int[n] )
@@ -290,6 +301,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe double CondNumberFromTriDiagLU( sbyte norm, int n, DoubleComplexDataBlock dl, DoubleComplexDataBlock d, DoubleComplexDataBlock du, DoubleComplexDataBlock du2, int[] ipvt, double anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             double rcond;
             fixed ( DoubleComplex* pl = dl.Data, pd = d.Data, pu = du.Data, pu2 = du2.Data, w = new DoubleComplex[2 * n] ) fixed ( int* p = Plus1( ipvt ) )
@@ -298,6 +310,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromTriDiagLU( sbyte norm, int n, FloatComplexDataBlock dl, FloatComplexDataBlock d, FloatComplexDataBlock du, FloatComplexDataBlock du2, int[] ipvt, float anorm )
         {
+            if ( anorm < 0 ) return -8;
             int info;
             float rcond;
             fixed ( FloatComplex* pl = dl.Data, pd = d.Data, pu = du.Data, pu2 = du2.Data, w = new FloatComplex[2 * n] ) fixed ( int* p = Plus1( ipvt ) )
@@ -422,6 +435,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// <summary>Reciprocal 1-norm condition estimate; negative is info for a bad argument.</summary>
         public static unsafe double CondNumberFromSymFact( int n, DoubleDataBlock ap, int[] ipiv, double anorm )
         {
+            if ( anorm < 0 ) return -5;
             int info;
             double rcond;
             fixed ( double* a = ap.Data, w = new double[2 * n] ) fixed ( int* p = ipiv, iw = new int[n] )
@@ -430,6 +444,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymFact( int n, FloatDataBlock ap, int[] ipiv, float anorm )
         {
+            if ( anorm < 0 ) return -5;
             int info;
             float rcond;
             fixed ( float* a = ap.Data, w = new float[2 * n] ) fixed ( int* p = ipiv, iw = new int[n] )
@@ -438,6 +453,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe double CondNumberFromSymFact( int n, DoubleComplexDataBlock ap, int[] ipiv, double anorm )
         {
+            if ( anorm < 0 ) return -5;
             int info;
             double rcond;
             fixed ( DoubleComplex* a = ap.Data, w = new DoubleComplex[2 * n] ) fixed ( int* p = ipiv )
@@ -446,6 +462,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymFact( int n, FloatComplexDataBlock ap, int[] ipiv, float anorm )
         {
+            if ( anorm < 0 ) return -5;
             int info;
             float rcond;
             fixed ( FloatComplex* a = ap.Data, w = new FloatComplex[2 * n] ) fixed ( int* p = ipiv )
@@ -556,6 +573,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// <summary>Reciprocal 1-norm condition estimate; negative is info for a bad argument.</summary>
         public static unsafe double CondNumberFromSymPDFact( int n, DoubleDataBlock ap, double anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             double rcond;
             fixed ( double* a = ap.Data, w = new double[3 * n] ) fixed ( int* iw = new int[n] )
@@ -564,6 +582,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymPDFact( int n, FloatDataBlock ap, float anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             float rcond;
             fixed ( float* a = ap.Data, w = new float[3 * n] ) fixed ( int* iw = new int[n] )
@@ -572,6 +591,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe double CondNumberFromSymPDFact( int n, DoubleComplexDataBlock ap, double anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             double rcond;
             fixed ( DoubleComplex* a = ap.Data, w = new DoubleComplex[2 * n] ) fixed ( double* rw = new double[n] )
@@ -580,6 +600,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymPDFact( int n, FloatComplexDataBlock ap, float anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             float rcond;
             fixed ( FloatComplex* a = ap.Data, w = new FloatComplex[2 * n] ) fixed ( float* rw = new float[n] )
@@ -661,6 +682,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// <summary>Reciprocal 1-norm condition estimate; negative is info for a bad argument.</summary>
         public static unsafe double CondNumberFromSymPDBandFact( int n, int kd, DoubleDataBlock ab, int ldab, double anorm )
         {
+            if ( anorm < 0 ) return -6;
             int info;
             double rcond;
             fixed ( double* a = ab.Data, w = new double[3 * n] ) fixed ( int* iw = new int[n] )
@@ -669,6 +691,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymPDBandFact( int n, int kd, FloatDataBlock ab, int ldab, float anorm )
         {
+            if ( anorm < 0 ) return -6;
             int info;
             float rcond;
             fixed ( float* a = ab.Data, w = new float[3 * n] ) fixed ( int* iw = new int[n] )
@@ -677,6 +700,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe double CondNumberFromSymPDBandFact( int n, int kd, DoubleComplexDataBlock ab, int ldab, double anorm )
         {
+            if ( anorm < 0 ) return -6;
             int info;
             double rcond;
             fixed ( DoubleComplex* a = ab.Data, w = new DoubleComplex[2 * n] ) fixed ( double* rw = new double[n] )
@@ -685,6 +709,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymPDBandFact( int n, int kd, FloatComplexDataBlock ab, int ldab, float anorm )
         {
+            if ( anorm < 0 ) return -6;
             int info;
             float rcond;
             fixed ( FloatComplex* a = ab.Data, w = new FloatComplex[2 * n] ) fixed ( float* rw = new float[n] )
@@ -768,6 +793,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// <summary>Reciprocal 1-norm condition estimate; negative is info for a bad argument.</summary>
         public static unsafe double CondNumberFromSymPDTriDiagFact( int n, DoubleDataBlock d, DoubleDataBlock e, double anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             double rcond;
             fixed ( double* pd = d.Data, pe = e.Data, w = new double[n] ) dptcon_( n, pd + d.Offset, pe + e.Offset, anorm, out rcond, w, out info );
@@ -775,6 +801,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymPDTriDiagFact( int n, FloatDataBlock d, FloatDataBlock e, float anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             float rcond;
             fixed ( float* pd = d.Data, pe = e.Data, w = new float[n] ) sptcon_( n, pd + d.Offset, pe + e.Offset, anorm, out rcond, w, out info );
@@ -782,6 +809,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe double CondNumberFromSymPDTriDiagFact( int n, DoubleDataBlock d, DoubleComplexDataBlock e, double anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             double rcond;
             fixed ( double* pd = d.Data, w = new double[n] ) fixed ( DoubleComplex* pe = e.Data )
@@ -790,6 +818,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         }
         public static unsafe float CondNumberFromSymPDTriDiagFact( int n, FloatDataBlock d, FloatComplexDataBlock e, float anorm )
         {
+            if ( anorm < 0 ) return -4;
             int info;
             float rcond;
             fixed ( float* pd = d.Data, w = new float[n] ) fixed ( FloatComplex* pe = e.Data )
@@ -1001,16 +1030,14 @@ namespace CenterSpace.NMath.MatrixKernel {
             }
             return info;
         }
-        /// <summary>FloatComplexQRDecomp passes side and trans as plain chars; int takes chars and sbytes.</summary>
-        public static unsafe int MultiplyByQFromQR( int side, int trans, int m, int n, int k, FloatComplexDataBlock a, int lda, FloatComplexDataBlock tau, FloatComplexDataBlock c, int ldc )
+        public static unsafe int MultiplyByQFromQR( sbyte side, sbyte trans, int m, int n, int k, FloatComplexDataBlock a, int lda, FloatComplexDataBlock tau, FloatComplexDataBlock c, int ldc )
         {
             int info;
             FloatComplex q;
-            sbyte s = (sbyte)side, t = (sbyte)trans;
             fixed ( FloatComplex* pa = a.Data, pt = tau.Data, pc = c.Data )
             {
-                cunmqr_( s, t, m, n, k, pa + a.Offset, lda, pt + tau.Offset, pc + c.Offset, ldc, &q, -1, out info, One, One );
-                fixed ( FloatComplex* w = new FloatComplex[Lwork( q.Real )] ) cunmqr_( s, t, m, n, k, pa + a.Offset, lda, pt + tau.Offset, pc + c.Offset, ldc, w, Lwork( q.Real ), out info, One, One );
+                cunmqr_( side, trans, m, n, k, pa + a.Offset, lda, pt + tau.Offset, pc + c.Offset, ldc, &q, -1, out info, One, One );
+                fixed ( FloatComplex* w = new FloatComplex[Lwork( q.Real )] ) cunmqr_( side, trans, m, n, k, pa + a.Offset, lda, pt + tau.Offset, pc + c.Offset, ldc, w, Lwork( q.Real ), out info, One, One );
             }
             return info;
         }

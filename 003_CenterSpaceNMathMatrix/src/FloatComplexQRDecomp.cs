@@ -430,7 +430,7 @@ namespace CenterSpace.NMath.Matrix
     {
       char side = 'L';
       // Applies the reflectors from the left, so M must have QR_.Rows rows.
-      MatrixDotNetBlas.MultiplyByQFromQR( side, trans, M.Rows, M.Cols, 
+      MatrixDotNetBlas.MultiplyByQFromQR( (sbyte) side, (sbyte) trans, M.Rows, M.Cols, 
                                     tau_.Length,
                                     QR_.DataBlock, QR_.Rows, tau_.DataBlock,
                                     M.DataBlock, M.Rows );
