@@ -122,9 +122,10 @@ namespace CenterSpace.NMath.Core
       data_ = m.data_; offset_ = 0; rowStride_ = 1; colStride_ = rows_;
     }
 
+    /// <summary>A new matrix holding the transpose.</summary>
     public FloatMatrix Transpose()
     {
-      return new FloatMatrix( data_, offset_, cols_, rows_, colStride_, rowStride_ );
+      return new FloatMatrix( data_, offset_, cols_, rows_, colStride_, rowStride_ ).Clone();
     }
 
     public FloatMatrix Resize( int rows, int cols )
