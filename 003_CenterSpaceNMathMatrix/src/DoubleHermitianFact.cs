@@ -201,14 +201,14 @@ namespace CenterSpace.NMath.Matrix
 			if (!IsGood) return new DoubleComplex(0);
 			
 			DoubleComplex det = new DoubleComplex(1);
-			// A positive pivot marks a 1-by-1 block whose diagonal entry is a factor. Equal
-			// negative pivots at k-1 and k mark a 2-by-2 block, which contributes once, at k;
-			// nothing is multiplied in at k-1.
+			// A positive pivot marks a 1-by-1 block whose diagonal entry is a factor. A negative
+			// pivot opens a 2-by-2 block over rows k and k+1, which contributes once,
+			// d11*d22 - |d12|^2; the loop steps past k+1.
 			for (int k = 0; k < factorization_.Order; k++) 
 				if (ipiv_[k] > 0) det *= factorization_[k,k];
-				else if (k > 0 && ipiv_[k] == ipiv_[k-1] && ipiv_[k] < 0)
+				else if (ipiv_[k++] < 0)
 					det *= factorization_[k-1,k-1]*factorization_[k,k] - 
-						factorization_[k-1, k]*factorization_[k-1,k];
+						factorization_[k-1, k]*factorization_[k,k-1];
 			return det;
 		}
 		

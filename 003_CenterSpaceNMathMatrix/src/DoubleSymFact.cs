@@ -195,12 +195,12 @@ namespace CenterSpace.NMath.Matrix
 
       double det = 1.0;
 
-      // A positive pivot entry is a 1x1 block and contributes its diagonal; two equal negative
-      // entries mark a 2x2 block contributing its own determinant, d11 * d22 - d12^2.
+      // A positive pivot entry is a 1x1 block and contributes its diagonal; a negative entry opens a
+      // 2x2 block over rows i and i+1 (the loop steps past i+1), contributing d11 * d22 - d12^2.
       for ( int i = 0; i < factorization_.Order; i++ )
         if ( ipiv_[i] > 0 )
           det *= factorization_[i, i];
-        else if ( i > 0 && ipiv_[i] == ipiv_[i - 1] && ipiv_[i] < 0 )
+        else if ( ipiv_[i++] < 0 )
           det *= ( factorization_[i - 1, i - 1] * factorization_[i, i] - factorization_[i - 1, i] * factorization_[i - 1, i] );
 
       return det;

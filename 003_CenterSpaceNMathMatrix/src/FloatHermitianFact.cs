@@ -194,13 +194,13 @@ namespace CenterSpace.NMath.Matrix
       FloatComplex det = (FloatComplex) 1.0f;
       for ( Int32 i = 0; i < factorization_.Order; i++ )
       {
-        // A positive pivot marks a 1x1 block whose diagonal entry joins the determinant. Two equal
-        // negative pivots in a row mark a 2x2 block, counted once at its second index as d1*d2
-        // minus the square of its off-diagonal.
+        // A positive pivot marks a 1x1 block whose diagonal entry joins the determinant. A negative
+        // pivot opens a 2x2 block over rows i and i+1, counted once as d1*d2 minus the squared
+        // modulus of its off-diagonal; the loop steps past i+1.
         if ( ipiv_[i] > 0 )  // 1x1
           det *= factorization_[i, i];
-        else if ( i > 0 && ipiv_[i] == ipiv_[i-1] && ipiv_[i] < 0 ) // 2x2
-          det *= factorization_[i-1, i-1]*factorization_[i, i] - factorization_[i-1, i]*factorization_[i-1, i];
+        else if ( ipiv_[i++] < 0 ) // 2x2
+          det *= factorization_[i-1, i-1]*factorization_[i, i] - factorization_[i-1, i]*factorization_[i, i-1];
       }
       return det;
     }

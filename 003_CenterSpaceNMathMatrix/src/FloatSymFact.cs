@@ -153,14 +153,14 @@ namespace CenterSpace.NMath.Matrix
       if ( !IsGood )
         return 0;
 
-      // A positive pivot marks a 1x1 block, which contributes its diagonal entry. Two equal
-      // negative pivots in a row mark a 2x2 block, which contributes the block's determinant a*c -
-      // b*b. A lone first negative pivot is skipped until its partner is reached.
+      // A positive pivot marks a 1x1 block, which contributes its diagonal entry. A negative pivot
+      // opens a 2x2 block over rows i and i+1, which contributes the block's determinant a*c -
+      // b*b; the loop steps past i+1.
       float det = 1;
       for ( int i =0; i < factorization_.Order; i++ )
         if ( ipiv_[ i ] > 0 ) 
           det *= factorization_[ i,i ];
-        else if ( i > 0 && ipiv_[ i ] == ipiv_[ i -1 ] && ipiv_[ i ] < 0 )
+        else if ( ipiv_[ i++ ] < 0 )
           det *= factorization_[ i -1, i -1 ] * factorization_[ i, i ] -
                  factorization_[ i -1, i ] * factorization_[ i -1, i ];
       return det;
