@@ -265,7 +265,7 @@ namespace CenterSpace.NMath.Matrix
       // Only the three stored diagonals and the dimensions are compared. Everything else is zero
       // by construction.
       for (int i = -1; i <= 1; i++) 
-        if (!this.Diagonal(i).Equals(A.Diagonal(i)))
+        if (this.Diagonal(i) != A.Diagonal(i))
           return false;
 
       return true;

@@ -386,7 +386,7 @@ namespace CenterSpace.NMath.Matrix
       // Matrices are compared one diagonal at a time, using FloatVector's own equality on the
       // three stored bands.
       for ( int i = -1; i <= 1; i++ )
-        if ( !Diagonal(i).Equals(m.Diagonal(i)) )
+        if ( Diagonal(i) != m.Diagonal(i) )
           return false;
       
       return true;

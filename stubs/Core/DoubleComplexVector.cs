@@ -115,7 +115,7 @@ namespace CenterSpace.NMath.Core
     public override bool Equals( object obj )
     {
       DoubleComplexVector v = obj as DoubleComplexVector;
-      if ( v == null || v.Length != length_ ) return false;
+      if ( (object)v == null || v.Length != length_ ) return false;
       for ( int i = 0; i < length_; ++i ) if ( !this[i].Equals( v[i] ) ) return false;
       return true;
     }
@@ -169,6 +169,8 @@ namespace CenterSpace.NMath.Core
     public static DoubleComplexVector operator *( DoubleComplex s, DoubleComplexVector a ) { return Multiply( s, a ); }
     public static DoubleComplexVector operator /( DoubleComplex s, DoubleComplexVector a ) { return Divide( s, a ); }
     public static DoubleComplexVector operator -( DoubleComplexVector a ) { return Negate( a ); }
+    public static bool operator ==( DoubleComplexVector a, DoubleComplexVector b ) { return ReferenceEquals( a, b ) || ( (object)a != null && a.Equals( b ) ); }
+    public static bool operator !=( DoubleComplexVector a, DoubleComplexVector b ) { return !( a == b ); }
     public static DoubleComplexVector operator ++( DoubleComplexVector a ) { return Add( a, (DoubleComplex)1 ); }
     public static DoubleComplexVector operator --( DoubleComplexVector a ) { return Subtract( a, (DoubleComplex)1 ); }
 

@@ -115,7 +115,7 @@ namespace CenterSpace.NMath.Core
     public override bool Equals( object obj )
     {
       DoubleVector v = obj as DoubleVector;
-      if ( v == null || v.Length != length_ ) return false;
+      if ( (object)v == null || v.Length != length_ ) return false;
       for ( int i = 0; i < length_; ++i ) if ( !this[i].Equals( v[i] ) ) return false;
       return true;
     }
@@ -169,6 +169,8 @@ namespace CenterSpace.NMath.Core
     public static DoubleVector operator *( double s, DoubleVector a ) { return Multiply( s, a ); }
     public static DoubleVector operator /( double s, DoubleVector a ) { return Divide( s, a ); }
     public static DoubleVector operator -( DoubleVector a ) { return Negate( a ); }
+    public static bool operator ==( DoubleVector a, DoubleVector b ) { return ReferenceEquals( a, b ) || ( (object)a != null && a.Equals( b ) ); }
+    public static bool operator !=( DoubleVector a, DoubleVector b ) { return !( a == b ); }
     public static DoubleVector operator ++( DoubleVector a ) { return Add( a, (double)1 ); }
     public static DoubleVector operator --( DoubleVector a ) { return Subtract( a, (double)1 ); }
 

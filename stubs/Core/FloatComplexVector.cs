@@ -115,7 +115,7 @@ namespace CenterSpace.NMath.Core
     public override bool Equals( object obj )
     {
       FloatComplexVector v = obj as FloatComplexVector;
-      if ( v == null || v.Length != length_ ) return false;
+      if ( (object)v == null || v.Length != length_ ) return false;
       for ( int i = 0; i < length_; ++i ) if ( !this[i].Equals( v[i] ) ) return false;
       return true;
     }
@@ -169,6 +169,8 @@ namespace CenterSpace.NMath.Core
     public static FloatComplexVector operator *( FloatComplex s, FloatComplexVector a ) { return Multiply( s, a ); }
     public static FloatComplexVector operator /( FloatComplex s, FloatComplexVector a ) { return Divide( s, a ); }
     public static FloatComplexVector operator -( FloatComplexVector a ) { return Negate( a ); }
+    public static bool operator ==( FloatComplexVector a, FloatComplexVector b ) { return ReferenceEquals( a, b ) || ( (object)a != null && a.Equals( b ) ); }
+    public static bool operator !=( FloatComplexVector a, FloatComplexVector b ) { return !( a == b ); }
     public static FloatComplexVector operator ++( FloatComplexVector a ) { return Add( a, (FloatComplex)1 ); }
     public static FloatComplexVector operator --( FloatComplexVector a ) { return Subtract( a, (FloatComplex)1 ); }
 

@@ -115,7 +115,7 @@ namespace CenterSpace.NMath.Core
     public override bool Equals( object obj )
     {
       FloatVector v = obj as FloatVector;
-      if ( v == null || v.Length != length_ ) return false;
+      if ( (object)v == null || v.Length != length_ ) return false;
       for ( int i = 0; i < length_; ++i ) if ( !this[i].Equals( v[i] ) ) return false;
       return true;
     }
@@ -169,6 +169,8 @@ namespace CenterSpace.NMath.Core
     public static FloatVector operator *( float s, FloatVector a ) { return Multiply( s, a ); }
     public static FloatVector operator /( float s, FloatVector a ) { return Divide( s, a ); }
     public static FloatVector operator -( FloatVector a ) { return Negate( a ); }
+    public static bool operator ==( FloatVector a, FloatVector b ) { return ReferenceEquals( a, b ) || ( (object)a != null && a.Equals( b ) ); }
+    public static bool operator !=( FloatVector a, FloatVector b ) { return !( a == b ); }
     public static FloatVector operator ++( FloatVector a ) { return Add( a, (float)1 ); }
     public static FloatVector operator --( FloatVector a ) { return Subtract( a, (float)1 ); }
 
