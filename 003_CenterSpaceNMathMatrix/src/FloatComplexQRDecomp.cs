@@ -313,7 +313,7 @@ namespace CenterSpace.NMath.Matrix
         FloatComplexMatrix tQR = QR_.Transpose();
         result = new FloatComplexVector( tQR.Rows );
         int start = 0;
-        Range r = new Range( 0,0 );
+        Slice r = new Range( 0,0 );
         for ( int i = 0; i < result.Length; i++ )
         {
           // Row i of R transposed holds entries 0..i. The upper bound stops growing at the last

@@ -120,9 +120,6 @@ namespace CenterSpace.NMath.Core
       return true;
     }
 
-    public static bool operator ==( DoubleComplexVector a, DoubleComplexVector b ) { return (object)a == null ? (object)b == null : a.Equals( b ); }
-    public static bool operator !=( DoubleComplexVector a, DoubleComplexVector b ) { return !( a == b ); }
-
     public override int GetHashCode()
     {
       int h = length_;

@@ -21,9 +21,9 @@ namespace CenterSpace.NMath.Core
     public static Slice All { get { Slice s = new Slice( 0, 0 ); s.Set( 0, Position.End, 1 ); return s; } }
 
     public Slice( int start, int count ) : this( start, count, 1 ) { }
-    public Slice( int start, int count, int stride ) { Set( start, count, stride ); }
+    public Slice( int start, int count, int stride ) { First = start; Count = count; Stride = stride; }
 
-    public void Set( int start, int count, int stride ) { First = start; Count = count; Stride = stride; ToEnd = false; }
+    public virtual void Set( int start, int count, int stride ) { First = start; Count = count; Stride = stride; ToEnd = false; }
     public void Set( int start, Position end, int stride ) { First = start; Count = 0; Stride = stride; ToEnd = true; }
 
     internal int CountFor( int length )
@@ -41,7 +41,8 @@ namespace CenterSpace.NMath.Core
     public Range( int start, Position end ) : base( 0, 0 ) { Set( start, end, 1 ); }
 
     public void Set( int start, int end ) { Set( start, end, 1 ); }
-    public new void Set( int start, int end, int stride ) { base.Set( start, Math.Max( ( end - start ) / stride + 1, 0 ), stride ); }
+    /// <summary>For a range the second number is the (inclusive) end, also through a Slice reference.</summary>
+    public override void Set( int start, int end, int stride ) { base.Set( start, Math.Max( ( end - start ) / stride + 1, 0 ), stride ); }
   }
 
   internal static class SliceCount
