@@ -965,71 +965,48 @@ namespace CenterSpace.NMath.Matrix
     static bool beenHere = false;
     public LicenseChecker()
     {
-      lock ( buffer )
+      if ( !beenHere )
       {
-        if ( !beenHere )
-        {
-          // Once per process: read the install stamp, and warn near the end of the evaluation.
-          beenHere = true;
-          product = "Matrix";
-          caption = product + " evaluation";
-          eval = TimeSpan.FromDays( 30 );
-          warning = TimeSpan.FromDays( 7 );
+        // Once per process: read the install stamp, and warn near the end of the evaluation.
+        beenHere = true;
+        product = "Matrix";
+        caption = product + " evaluation";
+        eval = TimeSpan.FromDays( 30 );
+        warning = TimeSpan.FromDays( 7 );
 
-          // Register (001) stores DateTime.Now.Ticks / 10000 * 1969 as "Install" under
-          // HKLM\Software\CenterSpace Software\<product>. No stamp leaves expiration at MinValue.
-          expiration = DateTime.MinValue;
-          try
-          {
-            Microsoft.Win32.RegistryKey key =
-              Microsoft.Win32.Registry.LocalMachine.OpenSubKey( @"Software\CenterSpace Software\" + product );
-            if ( key != null )
-            {
-              try
-              {
-                long milliseconds = Convert.ToInt64( key.GetValue( "Install", 0L ),
-                  System.Globalization.CultureInfo.InvariantCulture ) / 1969;
-                if ( milliseconds > 0 && milliseconds <= ( DateTime.MaxValue - eval ).Ticks / 10000 )
-                  expiration = new DateTime( milliseconds * 10000 ) + eval;
-              }
-              finally
-              {
-                key.Close();
-              }
-            }
-          }
-          catch ( FormatException ) { }
-          catch ( InvalidCastException ) { }
-          catch ( OverflowException ) { }
-          catch ( System.Security.SecurityException ) { }
-          catch ( UnauthorizedAccessException ) { }
-          catch ( System.IO.IOException ) { }
+        // Register (001) stores DateTime.Now.Ticks / 10000 * 1969 as "Install" under
+        // HKLM\Software\CenterSpace Software\<product>. No stamp leaves expiration at MinValue.
+        expiration = DateTime.MinValue;
+        Microsoft.Win32.RegistryKey key =
+          Microsoft.Win32.Registry.LocalMachine.OpenSubKey( @"Software\CenterSpace Software\" + product );
+        object stamp = key == null ? null : key.GetValue( "Install" );
+        if ( stamp != null )
+          expiration = new DateTime( Convert.ToInt64( stamp ) / 1969 * 10000 ) + eval;
 
-          difference = expiration - DateTime.Now;
-          if ( difference > TimeSpan.Zero && difference <= warning )
-          {
-            buffer.Length = 0;
-            buffer.AppendFormat( "The {0}-day evaluation of {1} ends in {2} day(s), on {3:yyyy-MM-dd HH:mm}.",
-              eval.Days, product, Math.Ceiling( difference.TotalDays ), expiration );
-            message = buffer.ToString();
-            Console.Error.WriteLine( caption + ": " + message );
-          }
-        }
-
-        // Every class that loads is refused once there is no stamp or the evaluation is over.
         difference = expiration - DateTime.Now;
-        if ( difference <= TimeSpan.Zero )
+        if ( difference > TimeSpan.Zero && difference <= warning )
         {
           buffer.Length = 0;
-          if ( expiration == DateTime.MinValue )
-            buffer.AppendFormat( "{0} is not registered on this machine: no install stamp was found. "
-              + "Run Register {0} as part of the installation.", product );
-          else
-            buffer.AppendFormat( "The {0}-day evaluation of {1} ended on {2:yyyy-MM-dd HH:mm}.",
-              eval.Days, product, expiration );
+          buffer.AppendFormat( "The {0}-day evaluation of {1} ends in {2} day(s), on {3:yyyy-MM-dd HH:mm}.",
+            eval.Days, product, Math.Ceiling( difference.TotalDays ), expiration );
           message = buffer.ToString();
-          throw new NMathException( message );
+          Console.Error.WriteLine( caption + ": " + message );
         }
+      }
+
+      // Every class that loads is refused once there is no stamp or the evaluation is over.
+      difference = expiration - DateTime.Now;
+      if ( difference <= TimeSpan.Zero )
+      {
+        buffer.Length = 0;
+        if ( expiration == DateTime.MinValue )
+          buffer.AppendFormat( "{0} is not registered on this machine: no install stamp was found. "
+            + "Run Register {0} as part of the installation.", product );
+        else
+          buffer.AppendFormat( "The {0}-day evaluation of {1} ended on {2:yyyy-MM-dd HH:mm}.",
+            eval.Days, product, expiration );
+        message = buffer.ToString();
+        throw new NMathException( message );
       }
     }
   }
