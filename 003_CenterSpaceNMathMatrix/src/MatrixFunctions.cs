@@ -154,26 +154,26 @@ namespace CenterSpace.NMath.Matrix
     public static double OneNorm(DoubleHermitianMatrix A)
     {
       return NormFromElements(A.Order, A.Order - 1, true,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
     /// <summary>Returns the infinity norm (largest absolute row sum) of a matrix.</summary>
     public static double InfinityNorm(DoubleHermitianMatrix A)
     {
       return NormFromElements(A.Order, A.Order - 1, false,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
 
     /// <summary>Returns the one norm (largest absolute column sum) of a matrix.</summary>
     public static float OneNorm(FloatHermitianMatrix A)
     {
       return (float)NormFromElements(A.Order, A.Order - 1, true,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
     /// <summary>Returns the infinity norm (largest absolute row sum) of a matrix.</summary>
     public static float InfinityNorm(FloatHermitianMatrix A)
     {
       return (float)NormFromElements(A.Order, A.Order - 1, false,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
 
     /// <summary>Returns the one norm (largest absolute column sum) of a matrix.</summary>
@@ -206,26 +206,26 @@ namespace CenterSpace.NMath.Matrix
     public static double OneNorm(DoubleHermitianBandMatrix A)
     {
       return NormFromElements(A.Order, A.HalfBandwidth, true,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
     /// <summary>Returns the infinity norm (largest absolute row sum) of a matrix.</summary>
     public static double InfinityNorm(DoubleHermitianBandMatrix A)
     {
       return NormFromElements(A.Order, A.HalfBandwidth, false,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
 
     /// <summary>Returns the one norm (largest absolute column sum) of a matrix.</summary>
     public static float OneNorm(FloatHermitianBandMatrix A)
     {
       return (float)NormFromElements(A.Order, A.HalfBandwidth, true,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
     /// <summary>Returns the infinity norm (largest absolute row sum) of a matrix.</summary>
     public static float InfinityNorm(FloatHermitianBandMatrix A)
     {
       return (float)NormFromElements(A.Order, A.HalfBandwidth, false,
-        delegate(int i, int j) { return Abs(A[i, j]); });
+        delegate(int i, int j) { return NMathFunctions.Abs(A[i, j]); });
     }
 
     #endregion
@@ -288,31 +288,6 @@ namespace CenterSpace.NMath.Matrix
       return norm;
     }
 
-    /// <summary>
-    /// Modulus of a complex number, scaled so that it neither overflows nor underflows
-    /// needlessly.
-    /// </summary>
-    private static double Modulus(double re, double im)
-    {
-      double a = Math.Abs(re);
-      double b = Math.Abs(im);
-      if (double.IsInfinity(a) || double.IsInfinity(b))
-        return double.PositiveInfinity;
-      if (double.IsNaN(a) || double.IsNaN(b))
-        return double.NaN;
-      if (a < b)
-      {
-        double t = a; a = b; b = t;
-      }
-      if (a == 0.0)
-        return 0.0;
-      double r = b/a;
-      return a*Math.Sqrt(1.0 + r*r);
-    }
-
-    private static double Abs(DoubleComplex z) { return Modulus(z.Real, z.Imag); }
-    private static double Abs(FloatComplex z) { return Modulus(z.Real, z.Imag); }
-
     private static double[] Abs(DoubleVector v)
     {
       double[] a = new double[v.Length];
@@ -333,7 +308,7 @@ namespace CenterSpace.NMath.Matrix
     {
       double[] a = new double[v.Length];
       for (int i = 0; i < a.Length; i++)
-        a[i] = Abs(v[i]);
+        a[i] = NMathFunctions.Abs(v[i]);
       return a;
     }
 
@@ -341,7 +316,7 @@ namespace CenterSpace.NMath.Matrix
     {
       double[] a = new double[v.Length];
       for (int i = 0; i < a.Length; i++)
-        a[i] = Abs(v[i]);
+        a[i] = NMathFunctions.Abs(v[i]);
       return a;
     }
 

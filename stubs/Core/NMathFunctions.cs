@@ -191,7 +191,19 @@ namespace CenterSpace.NMath.Core
       return r;
     }
 
-    public static double Abs( DoubleComplex c ) { return Math.Sqrt( c.Real * c.Real + c.Imag * c.Imag ); }
-    public static float Abs( FloatComplex c ) { return (float)Math.Sqrt( c.Real * c.Real + c.Imag * c.Imag ); }
+    public static double Abs( DoubleComplex c ) { return Modulus( c.Real, c.Imag ); }
+    public static float Abs( FloatComplex c ) { return (float)Modulus( c.Real, c.Imag ); }
+
+    /// <summary>The modulus, scaled so that it neither overflows nor underflows needlessly.</summary>
+    private static double Modulus( double re, double im )
+    {
+      double a = Math.Abs( re ), b = Math.Abs( im );
+      if ( double.IsInfinity( a ) || double.IsInfinity( b ) ) return double.PositiveInfinity;
+      if ( double.IsNaN( a ) || double.IsNaN( b ) ) return double.NaN;
+      if ( a < b ) { double t = a; a = b; b = t; }
+      if ( a == 0.0 ) return 0.0;
+      double r = b / a;
+      return a * Math.Sqrt( 1.0 + r * r );
+    }
   }
 }
