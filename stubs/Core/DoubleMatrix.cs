@@ -158,7 +158,13 @@ namespace CenterSpace.NMath.Core
       return true;
     }
 
-    public override int GetHashCode() { return Clone().Col( 0 ).GetHashCode() ^ rows_ ^ ( cols_ << 8 ); }
+    public override int GetHashCode()
+    {
+      int h = rows_ ^ ( cols_ << 8 );
+      for ( int j = 0; j < cols_; ++j )
+        for ( int i = 0; i < rows_; ++i ) h = h * 31 + this[i, j].GetHashCode();
+      return h;
+    }
 
     public override string ToString() { return ToString( "G" ); }
 
