@@ -68,7 +68,7 @@ namespace CenterSpace.NMath.Core
     {
       get
       {
-        int r = SliceCount.Of( rows, rows_ ), c = SliceCount.Of( cols, cols_ );
+        int r = rows.CountFor( rows_ ), c = cols.CountFor( cols_ );
         if ( ( r > 0 && ( rows.First < 0 || rows.First + ( r - 1 ) * rows.Stride >= rows_ ) ) ||
              ( c > 0 && ( cols.First < 0 || cols.First + ( c - 1 ) * cols.Stride >= cols_ ) ) )
           throw new IndexOutOfRangeException( "Slice out of range." );

@@ -61,7 +61,7 @@ namespace CenterSpace.NMath.Core
     {
       get
       {
-        int count = SliceCount.Of( s, length_ );
+        int count = s.CountFor( length_ );
         if ( count < 0 || ( count > 0 && ( s.First < 0 || s.First + ( count - 1 ) * s.Stride >= length_ ) ) )
           throw new IndexOutOfRangeException( "Slice out of range." );
         return new FloatVector( data_, offset_ + s.First * stride_, count, stride_ * s.Stride );

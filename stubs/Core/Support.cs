@@ -45,11 +45,6 @@ namespace CenterSpace.NMath.Core
     public override void Set( int start, int end, int stride ) { base.Set( start, Math.Max( ( end - start ) / stride + 1, 0 ), stride ); }
   }
 
-  internal static class SliceCount
-  {
-    internal static int Of( Slice s, int length ) { return s.CountFor( length ); }
-  }
-
   /// <summary>A backing array and the offset of a view's first element in it.</summary>
   public class DoubleDataBlock { public double[] Data; public int Offset; public DoubleDataBlock( double[] d, int o ) { Data = d; Offset = o; } }
   public class FloatDataBlock { public float[] Data; public int Offset; public FloatDataBlock( float[] d, int o ) { Data = d; Offset = o; } }
