@@ -220,6 +220,11 @@ namespace Tests
         Assert.Throws<MismatchedSizeException>( () => tall.RTInvx( v4 ) );
         Assert.Throws<SingularMatrixException>( () => wide.RInvx( To( k, Vec( 5, k.Complex ) ) ) );
         Assert.Throws<SingularMatrixException>( () => wide.RTInvx( To( k, Vec( 5, k.Complex ) ) ) );
+        // A zero column makes R exactly singular: the triangular solve refuses it.
+        DoubleComplexMatrix Z = Sample( 3, 3, k.Complex );
+        for ( int i = 0; i < 3; ++i ) Z[i, 1] = 0;
+        dynamic singular = k.Decomp( To( k, Z ) );
+        Assert.Throws<SingularMatrixException>( () => singular.RInvx( To( k, Vec( 3, k.Complex ) ) ) );
         dynamic ls = k.LeastSq( To( k, Sample( 5, 3, k.Complex ) ) );
         Assert.Throws<MismatchedSizeException>( () => ls.Solve( v4 ) );
         Assert.Throws<MismatchedSizeException>( () => ls.ResidualVector( To( k, Vec( 5, k.Complex ) ) ) ); // before any Solve

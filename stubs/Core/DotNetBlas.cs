@@ -8,6 +8,12 @@ namespace CenterSpace.NMath.Kernel
 {
   public class DotNetBlas
   {
+    private static int Checked( int info )
+    {
+      if ( info > 0 ) throw new SingularMatrixException( "Triangular matrix is singular: diagonal element " + info + " is zero." );
+      return info;
+    }
+
     private const string Lapack = "liblapack.so.3";
 
     [DllImport( Lapack )] private static extern unsafe void dtrtrs_( ref sbyte uplo, ref sbyte trans, ref sbyte diag, ref int n, ref int nrhs, double* a, ref int lda, double* b, ref int ldb, out int info, UIntPtr l1, UIntPtr l2, UIntPtr l3 );
@@ -17,14 +23,15 @@ namespace CenterSpace.NMath.Kernel
 
     /// <summary>
     /// Solves op(A) X = B for a non-unit triangular A (n x n, leading dimension lda) in place in B.
-    /// Returns LAPACK's info: 0 on success, -i for a bad i-th argument, i for a zero pivot.
+    /// Returns LAPACK's info: 0 on success, -i for a bad i-th argument.
     /// </summary>
+    /// <exception cref="SingularMatrixException">A has a zero diagonal element.</exception>
     public static unsafe int SolveTriSystem( sbyte uplo, sbyte trans, int n, int nrhs, DoubleDataBlock a, int lda, DoubleDataBlock b, int ldb )
     {
       sbyte diag = (sbyte)'N'; int info;
       fixed ( double* pa = a.Data, pb = b.Data )
         dtrtrs_( ref uplo, ref trans, ref diag, ref n, ref nrhs, pa + a.Offset, ref lda, pb + b.Offset, ref ldb, out info, (UIntPtr)1, (UIntPtr)1, (UIntPtr)1 );
-      return info;
+      return Checked( info );
     }
 
     public static unsafe int SolveTriSystem( sbyte uplo, sbyte trans, int n, int nrhs, FloatDataBlock a, int lda, FloatDataBlock b, int ldb )
@@ -32,7 +39,7 @@ namespace CenterSpace.NMath.Kernel
       sbyte diag = (sbyte)'N'; int info;
       fixed ( float* pa = a.Data, pb = b.Data )
         strtrs_( ref uplo, ref trans, ref diag, ref n, ref nrhs, pa + a.Offset, ref lda, pb + b.Offset, ref ldb, out info, (UIntPtr)1, (UIntPtr)1, (UIntPtr)1 );
-      return info;
+      return Checked( info );
     }
 
     public static unsafe int SolveTriSystem( sbyte uplo, sbyte trans, int n, int nrhs, DoubleComplexDataBlock a, int lda, DoubleComplexDataBlock b, int ldb )
@@ -40,7 +47,7 @@ namespace CenterSpace.NMath.Kernel
       sbyte diag = (sbyte)'N'; int info;
       fixed ( DoubleComplex* pa = a.Data, pb = b.Data )
         ztrtrs_( ref uplo, ref trans, ref diag, ref n, ref nrhs, pa + a.Offset, ref lda, pb + b.Offset, ref ldb, out info, (UIntPtr)1, (UIntPtr)1, (UIntPtr)1 );
-      return info;
+      return Checked( info );
     }
 
     public static unsafe int SolveTriSystem( sbyte uplo, sbyte trans, int n, int nrhs, FloatComplexDataBlock a, int lda, FloatComplexDataBlock b, int ldb )
@@ -48,7 +55,7 @@ namespace CenterSpace.NMath.Kernel
       sbyte diag = (sbyte)'N'; int info;
       fixed ( FloatComplex* pa = a.Data, pb = b.Data )
         ctrtrs_( ref uplo, ref trans, ref diag, ref n, ref nrhs, pa + a.Offset, ref lda, pb + b.Offset, ref ldb, out info, (UIntPtr)1, (UIntPtr)1, (UIntPtr)1 );
-      return info;
+      return Checked( info );
     }
   }
 }
