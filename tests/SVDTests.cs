@@ -204,17 +204,25 @@ namespace Tests
     }
 
     [Fact]
-    public void Least_squares_refuse_rank_deficient_systems_and_wrong_lengths()
+    public void Least_squares_solve_truncated_rank_deficient_systems_and_refuse_wrong_lengths()
     {
       var dls = new DoubleSVDLeastSq( D( RankTwo ), 1e-8 );
       var fls = new FloatSVDLeastSq( F( RankTwo ), 1e-3f );
       var zrd = new DoubleComplexSVDLeastSq( Z( RankTwo ), 1e-8 );
       var crd = new FloatComplexSVDLeastSq( C( RankTwo ), 1e-3f );
       Assert.Equal( new[] { 2, 2, 2, 2 }, new[] { dls.Rank, fls.Rank, zrd.Rank, crd.Rank } );
-      Assert.Throws<SingularMatrixException>( () => dls.Solve( new DoubleVector( B ) ) );
-      Assert.Throws<SingularMatrixException>( () => fls.Solve( new FloatVector( 1, 2, 3, 4 ) ) );
-      Assert.Throws<SingularMatrixException>( () => zrd.Solve( new DoubleComplexVector( 4 ) ) );
-      Assert.Throws<SingularMatrixException>( () => crd.Solve( new FloatComplexVector( 4 ) ) );
+
+      // Only the nonzero singular values are inverted: x meets the normal equations and has no
+      // part along the null vector (1, 1, -1), so it is the minimum-norm solution.
+      var bd = new DoubleVector( B ); var bf = new FloatVector( 4 ); var bz = new DoubleComplexVector( 4 ); var bc = new FloatComplexVector( 4 );
+      for ( int i = 0; i < 4; ++i ) { bf[i] = (float)B[i]; bz[i] = new DoubleComplex( B[i], 1 - i ); bc[i] = new FloatComplex( (float)B[i], 1 - i ); }
+      DoubleComplexVector xd = (DoubleVector)dls.Solve( bd ), xf = (DoubleVector)fls.Solve( bf ), xz = zrd.Solve( bz ), xc = crd.Solve( bc );
+      NormalEquations( Up( D( RankTwo ) ), bd, xd, (DoubleVector)dls.ResidualVector( bd ), dls.ResidualNormSqr( bd ), 1e-10 );
+      NormalEquations( Up( F( RankTwo ) ), (DoubleVector)bf, xf, (DoubleVector)fls.ResidualVector( bf ), fls.ResidualNormSqr( bf ), 1e-4 );
+      NormalEquations( Z( RankTwo ), bz, xz, zrd.ResidualVector( bz ), zrd.ResidualNormSqr( bz ), 1e-10 );
+      NormalEquations( Up( C( RankTwo ) ), bc, xc, crd.ResidualVector( bc ), crd.ResidualNormSqr( bc ), 1e-4 );
+      foreach ( DoubleComplexVector x in new[] { xd, xf, xz, xc } )
+        Check.Close( 0.0, x[0] + x[1] - x[2], 1e-4 );
       var zls = new DoubleComplexSVDLeastSq( Z( Shapes[0] ) );
       var cls = new FloatComplexSVDLeastSq( C( Shapes[0] ) );
       Assert.Throws<MismatchedSizeException>( () => new DoubleSVDLeastSq( D( Shapes[0] ) ).Solve( new DoubleVector( 3 ) ) );

@@ -341,6 +341,9 @@ namespace Tests
       FS F = new FS( new FloatVector( 1, 2, 3, 4, 5, 6 ) ), FC = new FS( new FloatVector( 2, 3, 4, 5, 6, 7 ) );
       DH H = new DH( new DoubleComplexVector( 1, Z( 2, 1 ), 4, Z( 3, 2 ), Z( 5, 3 ), 6 ) );
       FH G = new FH( new FloatComplexVector( 1, FZ( 2, 1 ), 4, FZ( 3, 2 ), FZ( 5, 3 ), 6 ) );
+      // Built over vectors longer than the order needs: the whole vector is saved and read back.
+      Assert.True( Check.Roundtrip( new DS( new DoubleVector( 1, 2, 3, 4, 5, 6, 7 ), 3 ) ) == new DS( new DoubleVector( 1, 2, 3, 4, 5, 6, 7 ), 3 ) );
+      Assert.True( Check.Roundtrip( new FS( new FloatVector( 1, 2, 3, 4, 5, 6, 7 ), 3 ) ) == new FS( new FloatVector( 1, 2, 3, 4, 5, 6, 7 ), 3 ) );
       foreach ( DS x in new[] { Check.Roundtrip( A ), (DS)A.Clone() } )
       {
         Same( a, x );

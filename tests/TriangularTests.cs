@@ -309,6 +309,9 @@ namespace Tests
       Same( cu, Check.Roundtrip( cu ), (CU)cu.Clone(), m => m * 2 + m, m => m[0, 2] = 0 );
       Same( cl, Check.Roundtrip( cl ), (CL)cl.Clone(), m => m * 2 + m, m => m[2, 0] = 0 );
       Same( fcu, Check.Roundtrip( fcu ), (FCU)fcu.Clone(), m => m * 2 + m, m => m[0, 2] = 0f );
+      // Built over a vector longer than the order needs: the whole vector is saved and read back.
+      DU longer = new DU( new DoubleVector( 1, 2, 3, 4, 5, 6, 7 ), 3 );
+      Assert.Equal( longer.ToString(), Check.Roundtrip( longer ).ToString() );
       // FloatComplexLowerTriMatrix offers no Clone; its restored copy reads as the original.
       FCL fcl = fcu.Transpose(), back = Check.Roundtrip( fcl );
       Assert.Equal( 3, back.Rows );

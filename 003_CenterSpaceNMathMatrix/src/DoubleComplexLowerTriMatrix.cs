@@ -288,9 +288,9 @@ namespace CenterSpace.NMath.Matrix
       // which writes the order and then lets the vector add its values.
       dataVector_ = new DoubleComplexVector( si, ctx );
 
-      // This check requires an exact length, stricter than the public vector constructor, which
-      // accepts longer vectors.
-      if ( dataVector_.Length != DataIndex(order_ - 1, order_ - 1) + 1 )
+      // As in the public vector constructor, a longer vector is accepted, since GetObjectData
+      // writes the whole vector; only a short one is rejected.
+      if ( dataVector_.Length < DataIndex(order_ - 1, order_ - 1) + 1 )
       {
         string msg = String.Format("Vector of length {0} cannot be made " +
           "into a square {1}x{1} triangular matrix.", 

@@ -107,9 +107,11 @@ namespace CenterSpace.NMath.Matrix
       // Preferred columns only take effect with pivoting, so marking one turns pivoting on.
       pivoting_ = true;
 
-      // Duplicates are skipped, so one SetFreeColumn call always removes the column.
-      if ( !initialIndicies_.Contains( j ) )
-        initialIndicies_.Add( j );
+      // Duplicates are skipped, so one SetFreeColumn call always removes the column; the check and
+      // the add are taken together under the list's lock.
+      lock ( initialIndicies_.SyncRoot )
+        if ( !initialIndicies_.Contains( j ) )
+          initialIndicies_.Add( j );
     }
 
     /// <summary>

@@ -181,7 +181,6 @@ public class DoubleComplexSVDLeastSq : ICloneable, ISerializable
   /// to the problem.</returns>
   /// 
   /// <exception cref="MismatchedSizeException"/>
-  /// <exception cref="SingularMatrixException"/>
   ///
   public DoubleComplexVector Solve( DoubleComplexVector b )
   {
@@ -189,18 +188,15 @@ public class DoubleComplexSVDLeastSq : ICloneable, ISerializable
       throw new MismatchedSizeException(
         "Solve SVD Least Squares.", Rows, Cols, b.Length );
 
-    // Rank-deficient systems are rejected here, even after truncation, because a zero singular
-    // value would divide by zero below.
-    if ( Rank < Cols )
-      throw new SingularMatrixException(
-        "Solve SVD Least squares: Matrix does not have full rank." );
-
-    // The least-squares solution is x = V * (U^H b ./ s).
+    // The least-squares solution is x = V * (U^H b ./ s), inverting only the nonzero singular
+    // values; an entry paired with a zero value (rank deficiency or truncation) stays zero.
+    int rank = Rank;
     DoubleComplexVector c = NMathFunctions.ConjTransposeProduct(
       decomp_.LeftVectors, b );
+    for ( int i=0; i<c.Length; i++ )
+      c[i] = i < rank ? c[i] / decomp_.SingularValues[i] : 0.0;
 
-    soln_ =  NMathFunctions.Product( 
-      decomp_.RightVectors, c / (DoubleComplexVector)decomp_.SingularValues );
+    soln_ =  NMathFunctions.Product( decomp_.RightVectors, c );
 
     return soln_;
   }
@@ -217,11 +213,11 @@ public class DoubleComplexSVDLeastSq : ICloneable, ISerializable
   /// 
   public DoubleComplexVector ResidualVector( DoubleComplexVector b )
   {
-    // Rebuilds A x as U * (s .* V^H x), using the solution from the last Solve; before any Solve,
-    // soln_ is empty.
+    // Rebuilds A x as U * (s .* V^H x), using the solution from the last Solve and the values
+    // that pair with the columns V keeps after truncation; before any Solve, soln_ is empty.
     DoubleComplexVector c = 
       NMathFunctions.ConjTransposeProduct(decomp_.RightVectors, soln_) 
-        * (DoubleComplexVector)decomp_.SingularValues;
+        * (DoubleComplexVector)decomp_.SingularValues[new Slice(0, decomp_.RightVectors.Cols)];
 
     c = NMathFunctions.Product( decomp_.LeftVectors, c );
 

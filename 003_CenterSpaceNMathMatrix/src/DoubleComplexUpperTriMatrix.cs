@@ -155,9 +155,9 @@ public class DoubleComplexUpperTriMatrix :
     order_ = (int) si.GetValue( OrderName, typeof(int) );
     dataVector_ = new DoubleComplexVector( si, ctx );
 
-    // Unlike the public vector constructor, the length here must match exactly, not merely be
-    // large enough.
-    if ( dataVector_.Length != DataIndex( order_-1, order_-1 ) + 1 )
+    // As in the public vector constructor, the length must be large enough; GetObjectData writes
+    // the whole vector, which may be longer.
+    if ( dataVector_.Length < DataIndex( order_-1, order_-1 ) + 1 )
     {
       string s = String.Format( "Vector of length {0} cannot be made into a square {1}x{1} triangular matrix.",
         dataVector_.Length, order_ );

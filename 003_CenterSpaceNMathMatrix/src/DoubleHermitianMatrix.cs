@@ -142,9 +142,9 @@ namespace CenterSpace.NMath.Matrix
       order_ = (int) si.GetValue( OrderName, typeof( int ) );
       dataVector_ = new DoubleComplexVector( si, ctx );
       
-      // Unlike the public vector constructor, a deserialized vector must have exactly the packed
-      // length.
-      if ( dataVector_.Length != 
+      // As in the public vector constructor, a deserialized vector must have at least the packed
+      // length; GetObjectData writes the whole vector, which may be longer.
+      if ( dataVector_.Length <
         DataIndex( order_-1, order_-1 )+1 )
       {
         string msg = String.Format( 

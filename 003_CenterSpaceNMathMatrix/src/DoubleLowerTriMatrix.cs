@@ -201,9 +201,9 @@ public class DoubleLowerTriMatrix :
       {
           order_ = (int)si.GetValue(OrderName, typeof(int));
           dataVector_ = new DoubleVector(si, ctx);
-          // The stored length must equal n(n+1)/2 exactly, so a vector that is too short or too
-          // long is rejected on deserialization.
-          if (dataVector_.Length != DataIndex(order_ - 1, order_ - 1) + 1)
+          // The stored length must be at least n(n+1)/2, as in the public vector constructor;
+          // GetObjectData writes the whole vector, which may be longer.
+          if (dataVector_.Length < DataIndex(order_ - 1, order_ - 1) + 1)
           {
               string msg =
                   String.Format(

@@ -51,9 +51,11 @@ public class DoubleQRDecompServer : System.ICloneable,
     public void SetIntialColumn(int j)
     {
         pivoting_ = true;
-        // Asking for a fixed column turns pivoting on and records each column only once.
-        if (!initialIndicies_.Contains(j))
-           initialIndicies_.Add(j);
+        // Asking for a fixed column turns pivoting on and records each column only once, checking
+        // and adding under the list's lock.
+        lock (initialIndicies_.SyncRoot)
+          if (!initialIndicies_.Contains(j))
+             initialIndicies_.Add(j);
     }
     
     /// <summary>

@@ -152,19 +152,16 @@ namespace CenterSpace.NMath.Matrix
         throw new MismatchedSizeException(
           "Solve SVD Least Squares.", Rows, Cols, b.Length);
       }
-      // Dividing by a zero singular value would give infinities, so a rank-deficient matrix is
-      // refused. Any truncation that zeroes a value therefore makes Solve throw.
-      if (Rank < Cols)
-      {
-        throw new SingularMatrixException("Solve SVD Least squares: Matrix does not have full rank.");
-      }
-
-      // x = V (U-transpose b / s), with the division taken elementwise. If U-transpose b = (6, 2)
-      // and s = (3, 4), the coefficients are (2, 0.5) before multiplying by V.
+      // x = V (U-transpose b / s), with the division taken elementwise over the nonzero singular
+      // values only; a coefficient whose value is zero (rank deficiency or truncation) stays zero.
+      // If U-transpose b = (6, 2) and s = (3, 0), the coefficients are (2, 0) before multiplying by V.
+      int rank = Rank;
       DoubleVector temp =
         NMathFunctions.TransposeProduct(decomp_.LeftVectors, b);
+      for (int i = 0; i < temp.Length; i++)
+        temp[i] = i < rank ? temp[i] / decomp_.SingularValues[i] : 0;
       soln_ =
-        NMathFunctions.Product(decomp_.RightVectors, temp / decomp_.SingularValues);
+        NMathFunctions.Product(decomp_.RightVectors, temp);
 
       return soln_;
     }
@@ -179,11 +176,12 @@ namespace CenterSpace.NMath.Matrix
     /// <returns>A vector.</returns>
     public DoubleVector ResidualVector(DoubleVector b)
     {
-      // Rebuilds A x as U (s * V-transpose x) from the last stored solution. b should match the
-      // right-hand side given to Solve.
+      // Rebuilds A x as U (s * V-transpose x) from the last stored solution, with the values
+      // that pair with the columns V keeps after truncation. b should match the right-hand side
+      // given to Solve.
       DoubleVector temp =
         NMathFunctions.TransposeProduct(decomp_.RightVectors, soln_) *
-        decomp_.SingularValues;
+        decomp_.SingularValues[new Slice(0, decomp_.RightVectors.Cols)];
 
       return NMathFunctions.Product(decomp_.LeftVectors, temp) - b;
     }

@@ -261,9 +261,9 @@ public class DoubleSymmetricMatrix: ICloneable, ISerializable
 		order_ = (int)si.GetValue( OrderName, typeof(int) );
       dataVector_ = new DoubleVector( si, ctx );
 
-      // This check demands an exact length, where the public order constructor only demands a
-      // minimum. A stream whose length disagrees with its stored order is rejected.
-      if ( dataVector_.Length != DataIndex( order_-1, order_-1 ) + 1 )
+      // Like the public order constructor, this check demands a minimum length, because
+      // GetObjectData writes the whole vector, which may be longer than the order needs.
+      if ( dataVector_.Length < DataIndex( order_-1, order_-1 ) + 1 )
       {
          string mesg = String.Format(
             "Vector of length {0} cannot be made into a {1}x{1} symmetrical matrix.", 

@@ -211,8 +211,9 @@ namespace CenterSpace.NMath.Matrix
          // filled via DoubleVector.GetObjectData.
          dataVector_ = new DoubleVector( si, ctx );
 
-         // On deserialization the length must match exactly, not merely be at least large enough.
-         if( dataVector_.Length != DataIndex( order_ - 1, order_ - 1 ) + 1 )
+         // On deserialization the length must be at least large enough, as GetObjectData writes
+         // the whole vector, which may be longer.
+         if( dataVector_.Length < DataIndex( order_ - 1, order_ - 1 ) + 1 )
          {
             string msg = String.Format(
                "Vector of length {0} cannot be made into a square {1}x{1} triangular matrix.",

@@ -39,10 +39,14 @@ namespace CenterSpace.NMath.Matrix
     public void SetIntialColumn( int j )
     {
       pivoting_ = true;
-      // A column is added only once. Marking a column also turns pivoting back on.
-      if ( !initialIndicies_.Contains( j ) )
+      // A column is added only once, checked and added under the list's lock. Marking a column
+      // also turns pivoting back on.
+      lock ( initialIndicies_.SyncRoot )
       {
-        initialIndicies_.Add( j );
+        if ( !initialIndicies_.Contains( j ) )
+        {
+          initialIndicies_.Add( j );
+        }
       }
     }
     

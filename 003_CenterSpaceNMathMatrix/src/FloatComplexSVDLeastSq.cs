@@ -335,25 +335,18 @@ namespace CenterSpace.NMath.Matrix
                                                Rows, Cols, b.Length );
          }
 
-         // Rank < Cols means zero singular values remain, and the element-wise division below
-         // would divide by zero, so these systems are rejected; after truncation this includes any
-         // matrix where truncation removed a value.
-         if ( Rank < Cols )
-         {
-            throw new SingularMatrixException( "Solve SVD Least squares: " +
-                                               "Matrix does not have full " +
-                                               "rank." );
-         }
-
-         // U^H b has one entry per column of U, which equals the number of singular values in a
-         // thin decomposition.
+         // U^H b has one entry per column of U: the number of singular values in a thin
+         // decomposition, or the number kept after truncation.
+         int rank = Rank;
          FloatComplexVector tmp1 = 
             NMathFunctions.ConjTransposeProduct( decomp_.LeftVectors, b );
-         // x = V (U^H b ./ s). Example: U = I, V = I, s = {2, 4}, b = {2, 8} gives x = {1, 2}. The
-         // real singular values are converted to a complex vector for the division.
+         // x = V (U^H b ./ s) over the nonzero singular values; an entry paired with a zero value
+         // (rank deficiency, an under-determined system or truncation) stays zero. Example: U = I,
+         // V = I, s = {2, 0}, b = {2, 8} gives x = {1, 0}.
+         for ( int i = 0; i < tmp1.Length; i++ )
+            tmp1[i] = i < rank ? tmp1[i] / decomp_.SingularValues[i] : 0.0F;
          soln_ = 
-           NMathFunctions.Product( decomp_.RightVectors, 
-                                    tmp1 / (FloatComplexVector)decomp_.SingularValues );
+           NMathFunctions.Product( decomp_.RightVectors, tmp1 );
 
          return soln_;
       } 
@@ -376,7 +369,9 @@ namespace CenterSpace.NMath.Matrix
          // leads to a mathematically inccorrect solution.
          FloatComplexVector tmp1 = 
             NMathFunctions.ConjTransposeProduct( decomp_.RightVectors, soln_ );
-         FloatComplexVector tmp2 = tmp1 * (FloatComplexVector)decomp_.SingularValues;
+         // Only the values that pair with the columns V keeps after truncation take part.
+         FloatComplexVector tmp2 = tmp1 * (FloatComplexVector)decomp_.SingularValues[
+            new Slice( 0, decomp_.RightVectors.Cols ) ];
          FloatComplexVector tmp3 = 
             NMathFunctions.Product( decomp_.LeftVectors, tmp2 );
 

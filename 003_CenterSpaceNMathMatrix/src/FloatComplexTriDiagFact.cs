@@ -376,8 +376,8 @@ namespace CenterSpace.NMath.Matrix
          else
          {
             int sign = 1;
-            // Each row swap flips the sign. The comparison with i uses the indices as LAPACK
-            // stores them, which follow its own numbering.
+            // Each row swap flips the sign. The kernel returns the pivot indices 0-based, so a row
+            // with no swap holds its own index i.
             for ( int i = 0; i < ipvt_.Length; i++ )
             {
                if ( i != ipvt_[i] )

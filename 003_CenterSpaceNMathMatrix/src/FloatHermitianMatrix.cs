@@ -139,9 +139,9 @@ namespace CenterSpace.NMath.Matrix
       order_ = (int) si.GetValue(OrderName, typeof(int));
       dataVector_ = new FloatComplexVector(si, ctx);
 
-      // Unlike the public vector constructor, deserialization demands an exact length, so trailing
-      // data makes it throw.
-      if (dataVector_.Length != DataIndex(order_-1, order_-1) + 1)
+      // As in the public vector constructor, trailing data is accepted, since GetObjectData writes
+      // the whole vector; only a short vector makes it throw.
+      if (dataVector_.Length < DataIndex(order_-1, order_-1) + 1)
       {
         String msg = String.Format("Vector of length {0} cannot be made into " +
           "a {1}x{1} Hermitian matrix.", dataVector_.Length, order_);

@@ -170,9 +170,9 @@ public class FloatLowerTriMatrix : Object, ICloneable, ISerializable
     order_ = (int) si.GetValue( OrderName, typeof( int ) );
     dataVector_ = new FloatVector(si, ctx);
 
-    // Unlike the vector constructor, the serialized length must match exactly, not just be large
-    // enough.
-    if ( dataVector_.Length != DataIndex( order_ - 1, order_ - 1 ) + 1 )
+    // As in the vector constructor, the serialized length must be large enough; GetObjectData
+    // writes the whole vector, which may be longer.
+    if ( dataVector_.Length < DataIndex( order_ - 1, order_ - 1 ) + 1 )
     {
       string msg = String.Format( "Vector of length {0} cannot be made into a square {1}x{1} triangular matrix.",
         dataVector_.Length, order_ );

@@ -54,9 +54,11 @@ public class FloatQRDecompServer : Object, ICloneable, ISerializable
   public void SetIntialColumn( int j ) 
   { 
     pivoting_ = true;
-    // Duplicates are ignored, so each column index appears at most once.
-    if (!initialIndicies_.Contains(j))
-      initialIndicies_.Add(j);
+    // Duplicates are ignored, so each column index appears at most once; the check and the add
+    // are made under the list's lock.
+    lock (initialIndicies_.SyncRoot)
+      if (!initialIndicies_.Contains(j))
+        initialIndicies_.Add(j);
   }
 
   /// <summary>

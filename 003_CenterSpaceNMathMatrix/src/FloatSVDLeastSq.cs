@@ -141,16 +141,14 @@ namespace CenterSpace.NMath.Matrix
             if( b.Length != Rows )
                 throw new MismatchedSizeException( "Solve SVD Least Squares.",
                   Rows, Cols, b.Length );
-            // Rank counts only positive singular values, so the division below never divides by
-            // zero.
-            if( Rank < Cols )
-                throw new SingularMatrixException( "Solve SVD Least squares: " +
-                  "Matrix does not have full rank." );
-
-            // x = V · (U'b / s), with element-wise division by the singular values. For example, s
-            // = (4, 2) and U'b = (8, 2) give (2, 1) before multiplying by V.
+            // x = V · (U'b / s), with element-wise division by the positive singular values (Rank
+            // counts them); an entry paired with a zero value stays zero. For example, s = (4, 0)
+            // and U'b = (8, 2) give (2, 0) before multiplying by V.
+            int rank = Rank;
             FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.LeftVectors, b );
-            soln_ = NMathFunctions.Product( decomp_.RightVectors, xvec / decomp_.SingularValues );
+            for( int i = 0; i < xvec.Length; i++ )
+                xvec[ i ] = i < rank ? xvec[ i ] / decomp_.SingularValues[ i ] : 0;
+            soln_ = NMathFunctions.Product( decomp_.RightVectors, xvec );
             return soln_;
         }
 
@@ -162,8 +160,9 @@ namespace CenterSpace.NMath.Matrix
         public FloatVector ResidualVector( FloatVector b )
         {
             // A·x is rebuilt as U·(s ∘ V'x) from the last soln_, so this is only valid after
-            // Solve.
-            FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.RightVectors, soln_ ) * decomp_.SingularValues;
+            // Solve; s is cut to the columns V keeps after truncation.
+            FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.RightVectors, soln_ ) *
+                decomp_.SingularValues[ new Slice( 0, decomp_.RightVectors.Cols ) ];
             return NMathFunctions.Product( decomp_.LeftVectors, xvec ) - b;
         }
 

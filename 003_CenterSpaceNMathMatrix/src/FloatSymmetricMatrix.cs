@@ -106,8 +106,8 @@ namespace CenterSpace.NMath.Matrix
 
         /// <summary>
         /// Reads back the order written by GetObjectData and then the vector's own serialized
-        /// fields. Unlike the public vector constructor, the length here must match the order
-        /// exactly.
+        /// fields. As in the public vector constructor, the length must be at least what the order
+        /// needs, since GetObjectData writes the whole vector.
         /// </summary>
         public FloatSymmetricMatrix
          ( SerializationInfo si, StreamingContext ctx )
@@ -115,7 +115,7 @@ namespace CenterSpace.NMath.Matrix
             order_ = (int)si.GetValue( OrderName, typeof( int ) );
             dataVector_ = new FloatVector( si, ctx );
 
-            if ( dataVector_.Length != DataIndex( order_ - 1, order_ - 1 ) + 1 )
+            if ( dataVector_.Length < DataIndex( order_ - 1, order_ - 1 ) + 1 )
             {
                 string msg = String.Format( "Vector of length {0} cannot be " +
                    "made into a {1}x{1} symmetrical matrix.", dataVector_.Length, order_ );

@@ -217,9 +217,9 @@ namespace CenterSpace.NMath.Matrix
       dataVector_ = new 
               FloatVector(si,ctx);
 
-      // Unlike the (data, order) constructor, this check requires the exact length, so a stream
-      // with extra elements is rejected.
-      if (dataVector_.Length != DataIndex(order_-1,order_-1)+1)
+      // As in the (data, order) constructor, this check requires a large enough length, so a
+      // stream with extra elements, which GetObjectData writes, is accepted.
+      if (dataVector_.Length < DataIndex(order_-1,order_-1)+1)
       {
         string message = String.Format( "Vector of length {0} " +
           "cannot be made into a square {1}x{1} triangular matrix.",

@@ -180,9 +180,9 @@ namespace CenterSpace.NMath.Matrix
       // vector's own entries.
       order_ = (int) si.GetValue(OrderName, typeof(int) );
       dataVector_ = new FloatComplexVector(si, ctx);
-      // Unlike the (data, order) constructor, this requires an exact length match, so padded data
-      // is rejected.
-      if ( dataVector_.Length != DataIndex(order_-1, order_-1) + 1 )
+      // As in the (data, order) constructor, this requires a large enough length, so padded data
+      // that GetObjectData wrote is accepted.
+      if ( dataVector_.Length < DataIndex(order_-1, order_-1) + 1 )
       {
         string s = 
           String.Format("Vector of length {0} cannot be made into a square " +
