@@ -341,7 +341,7 @@ namespace CenterSpace.NMath.Matrix
          FloatComplexVector tmp1 = 
             NMathFunctions.ConjTransposeProduct( decomp_.LeftVectors, b );
          // x = V (U^H b ./ s) over the nonzero singular values; an entry paired with a zero value
-         // (rank deficiency, an under-determined system or truncation) stays zero. Example: U = I,
+         // (rank deficiency or truncation) stays zero. Example: U = I,
          // V = I, s = {2, 0}, b = {2, 8} gives x = {1, 0}.
          for ( int i = 0; i < tmp1.Length; i++ )
             tmp1[i] = i < rank ? tmp1[i] / decomp_.SingularValues[i] : 0.0F;
