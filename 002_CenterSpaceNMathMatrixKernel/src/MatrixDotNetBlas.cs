@@ -8,7 +8,7 @@ namespace CenterSpace.NMath.MatrixKernel {
     public class MatrixDotNetBlas
     {
         
-        public static MatrixDotNetBlas.InitDataBlock nmath_dbim__;
+        public static InitDataBlock nmath_dbim__;
         
         /// <summary>
         /// Empty on purpose: calling it touches the class and so forces the static constructor, and
@@ -26,7 +26,7 @@ namespace CenterSpace.NMath.MatrixKernel {
         /// </summary>
         static MatrixDotNetBlas()
         {
-            nmath_dbim__ = new MatrixDotNetBlas.InitDataBlock();
+            nmath_dbim__ = new InitDataBlock();
         }
         public class InitDataBlock
         {
