@@ -487,7 +487,7 @@ namespace CenterSpace.NMath.Matrix
       // For l = 6, 2l is 12, the square root is about 3.46, and 3*4 = 12 gives order 3. For l = 0
       // the result is order 0.
       int n = 2*l;
-      int i = (int) Math.Floor( Math.Sqrt( (double) n ) );
+      int i = (int) Math.Floor( Math.Sqrt( n ) );
       // The product check rejects non-triangular lengths. For l = 5, i is 3 and 3*4 is not 10, so
       // -1 is returned.
       if ( i*(i+1) == n )

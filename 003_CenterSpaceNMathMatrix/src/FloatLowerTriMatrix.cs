@@ -470,7 +470,7 @@ public class FloatLowerTriMatrix : Object, ICloneable, ISerializable
     int n2 = 2*l;
     // n = floor(sqrt(2l)) is the only candidate: for l = 6, n2 = 12, n = 3 and 3*4 == 12 gives
     // order 3.
-    int n = ( int ) Math.Floor( Math.Sqrt( ( double ) n2 ) );
+    int n = ( int ) Math.Floor( Math.Sqrt( n2 ) );
     if ( n*( n + 1 ) == n2 )
       return n;
     return -1;
