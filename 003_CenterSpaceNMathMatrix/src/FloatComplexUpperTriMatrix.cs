@@ -486,12 +486,12 @@ namespace CenterSpace.NMath.Matrix
       // For length l = n(n+1)/2, 2l = n(n+1) lies between n² and (n+1)², so floor(sqrt(2l)) is n.
       // For l = 6, 2l is 12, the square root is about 3.46, and 3*4 = 12 gives order 3. For l = 0
       // the result is order 0.
-      int n = 2*l;
-      int i = (int) Math.Floor( Math.Sqrt( n ) );
-      // The product check rejects non-triangular lengths. For l = 5, i is 3 and 3*4 is not 10, so
-      // -1 is returned.
-      if ( i*(i+1) == n )
-        return i;
+      int size = 2*l;
+      int order = (int) Math.Floor( Math.Sqrt( size ) );
+      // The product check rejects non-triangular lengths. For l = 5, order is 3 and 3*4 is not 10,
+      // so -1 is returned.
+      if ( order*(order+1) == size )
+        return order;
       else
         return -1;
     }
