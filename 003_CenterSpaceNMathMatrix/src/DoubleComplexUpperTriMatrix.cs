@@ -98,13 +98,13 @@ public class DoubleComplexUpperTriMatrix :
     dataVector_ = new DoubleComplexVector( A.Rows*(A.Rows-1)/2 + A.Cols );
     order_ = A.Rows;
 
-    int j = 0;
+    int index = 0;
     for ( int col=0; col<A.Cols; col++ )
     {
       // Copy column by column, rows 0..col only. This order must match DataIndex, so entries below
       // the diagonal are dropped.
       for ( int row=0; row<=col; row++ )
-        dataVector_[j++] = A[row,col];
+        dataVector_[index++] = A[row,col];
     }
   }
 
@@ -129,11 +129,11 @@ public class DoubleComplexUpperTriMatrix :
     order_ = order;
     dataVector_ = new DoubleComplexVector( order_*(order_-1)/2 + order_ );
     
-    int j = 0;
+    int index = 0;
     for ( int col=0; col<order_; col++ )
     {
       for ( int row=0; row<=col; row++ )
-        dataVector_[j++] = A[row,col];
+        dataVector_[index++] = A[row,col];
     }
   }
 

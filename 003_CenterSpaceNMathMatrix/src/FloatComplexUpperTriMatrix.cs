@@ -117,14 +117,14 @@ namespace CenterSpace.NMath.Matrix
         new FloatComplexVector( A.Rows*(A.Rows-1)/2 + A.Cols );
       order_ = A.Rows;
 
-      // The column-then-row loop writes in packed order, so n always equals DataIndex(i, j) at
-      // each store. Elements below the diagonal of A are ignored.
-      int n = 0;
+      // The column-then-row loop writes in packed order, so index always equals DataIndex(i, j)
+      // at each store. Elements below the diagonal of A are ignored.
+      int index = 0;
       for (int j=0; j<A.Cols; j++)
       {
         for (int i=0; i<=j; i++)
         {
-          dataVector_[n++] = A[i,j];
+          dataVector_[index++] = A[i,j];
         }
       }
     }
@@ -150,12 +150,12 @@ namespace CenterSpace.NMath.Matrix
 
       order_ = order;
       dataVector_ = new FloatComplexVector(order_*(order_-1)/2 + order_);
-      int n = 0;
+      int index = 0;
       for (int j=0; j<order_; j++)
       {
         for (int i=0; i<=j; i++)
         {
-          dataVector_[n++] = A[i,j];
+          dataVector_[index++] = A[i,j];
         }
       }
     }
