@@ -553,7 +553,7 @@ namespace CenterSpace.NMath.Matrix
     private string FormatMatrix(bool useFormatString, string formatString)
     {
       // The default DoubleComplex is zero; it is printed for every position above the diagonal.
-      DoubleComplex val = default(DoubleComplex);
+      DoubleComplex zero = default(DoubleComplex);
 
       System.Text.StringBuilder mstr = new System.Text.StringBuilder();
 
@@ -570,9 +570,9 @@ namespace CenterSpace.NMath.Matrix
           // and the stored element on or below it, formatted or not.
           if ( j > i )
             if (useFormatString)
-              mstr.Append( val.ToString(formatString) );
+              mstr.Append( zero.ToString(formatString) );
           else
-              mstr.Append( val.ToString() );
+              mstr.Append( zero.ToString() );
           else
             if (useFormatString)
               mstr.Append( dataVector_[ DataIndex(i, j) ].ToString(formatString) );

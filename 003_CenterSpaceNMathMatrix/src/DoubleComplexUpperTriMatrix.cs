@@ -378,7 +378,7 @@ public class DoubleComplexUpperTriMatrix :
 
   private string FormatMatrix( bool useFormatString, string formatString )
   {
-    DoubleComplex d = default(DoubleComplex);
+    DoubleComplex zero = default(DoubleComplex);
     System.Text.StringBuilder sb = new System.Text.StringBuilder();
     string s = String.Format("{0}x{1} [ ",order_,order_);
     sb.Append( s );
@@ -390,9 +390,9 @@ public class DoubleComplexUpperTriMatrix :
       {
         if ( i>j )
           if ( useFormatString )
-            sb.Append( d.ToString( formatString ) );
+            sb.Append( zero.ToString( formatString ) );
           else
-            sb.Append( d.ToString() );
+            sb.Append( zero.ToString() );
         else
           if ( useFormatString )
           sb.Append( dataVector_[DataIndex(i,j)].ToString( formatString ) );

@@ -433,7 +433,7 @@ namespace CenterSpace.NMath.Matrix
     private string FormatMatrix(bool useFormatString, string formatString)
     {
       // The default value stands in for the unstored zeros below the diagonal.
-      FloatComplex temp = default(FloatComplex);
+      FloatComplex zero = default(FloatComplex);
       
       StringBuilder SB = new StringBuilder();
 
@@ -449,9 +449,9 @@ namespace CenterSpace.NMath.Matrix
         {
           if (i > j)
             if ( useFormatString )
-              SB.Append( temp.ToString(formatString) );
+              SB.Append( zero.ToString(formatString) );
             else
-              SB.Append( temp.ToString() );
+              SB.Append( zero.ToString() );
           else
             if ( useFormatString )
               SB.Append( dataVector_[DataIndex(i, j)].ToString(formatString) );
