@@ -98,13 +98,13 @@ public class DoubleComplexUpperTriMatrix :
     dataVector_ = new DoubleComplexVector( A.Rows*(A.Rows-1)/2 + A.Cols );
     order_ = A.Rows;
 
-    int j = 0;
+    int index = 0;
     for ( int col=0; col<A.Cols; col++ )
     {
       // Copy column by column, rows 0..col only. This order must match DataIndex, so entries below
       // the diagonal are dropped.
       for ( int row=0; row<=col; row++ )
-        dataVector_[j++] = A[row,col];
+        dataVector_[index++] = A[row,col];
     }
   }
 
@@ -129,11 +129,11 @@ public class DoubleComplexUpperTriMatrix :
     order_ = order;
     dataVector_ = new DoubleComplexVector( order_*(order_-1)/2 + order_ );
     
-    int j = 0;
+    int index = 0;
     for ( int col=0; col<order_; col++ )
     {
       for ( int row=0; row<=col; row++ )
-        dataVector_[j++] = A[row,col];
+        dataVector_[index++] = A[row,col];
     }
   }
 
@@ -378,7 +378,7 @@ public class DoubleComplexUpperTriMatrix :
 
   private string FormatMatrix( bool useFormatString, string formatString )
   {
-    DoubleComplex d = default(DoubleComplex);
+    DoubleComplex zero = default(DoubleComplex);
     System.Text.StringBuilder sb = new System.Text.StringBuilder();
     string s = String.Format("{0}x{1} [ ",order_,order_);
     sb.Append( s );
@@ -390,9 +390,9 @@ public class DoubleComplexUpperTriMatrix :
       {
         if ( i>j )
           if ( useFormatString )
-            sb.Append( d.ToString( formatString ) );
+            sb.Append( zero.ToString( formatString ) );
           else
-            sb.Append( d.ToString() );
+            sb.Append( zero.ToString() );
         else
           if ( useFormatString )
           sb.Append( dataVector_[DataIndex(i,j)].ToString( formatString ) );

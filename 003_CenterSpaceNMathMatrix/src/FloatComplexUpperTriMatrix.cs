@@ -117,14 +117,14 @@ namespace CenterSpace.NMath.Matrix
         new FloatComplexVector( A.Rows*(A.Rows-1)/2 + A.Cols );
       order_ = A.Rows;
 
-      // The column-then-row loop writes in packed order, so n always equals DataIndex(i, j) at
-      // each store. Elements below the diagonal of A are ignored.
-      int n = 0;
+      // The column-then-row loop writes in packed order, so index always equals DataIndex(i, j)
+      // at each store. Elements below the diagonal of A are ignored.
+      int index = 0;
       for (int j=0; j<A.Cols; j++)
       {
         for (int i=0; i<=j; i++)
         {
-          dataVector_[n++] = A[i,j];
+          dataVector_[index++] = A[i,j];
         }
       }
     }
@@ -150,12 +150,12 @@ namespace CenterSpace.NMath.Matrix
 
       order_ = order;
       dataVector_ = new FloatComplexVector(order_*(order_-1)/2 + order_);
-      int n = 0;
+      int index = 0;
       for (int j=0; j<order_; j++)
       {
         for (int i=0; i<=j; i++)
         {
-          dataVector_[n++] = A[i,j];
+          dataVector_[index++] = A[i,j];
         }
       }
     }
@@ -433,7 +433,7 @@ namespace CenterSpace.NMath.Matrix
     private string FormatMatrix(bool useFormatString, string formatString)
     {
       // The default value stands in for the unstored zeros below the diagonal.
-      FloatComplex temp = default(FloatComplex);
+      FloatComplex zero = default(FloatComplex);
       
       StringBuilder SB = new StringBuilder();
 
@@ -449,9 +449,9 @@ namespace CenterSpace.NMath.Matrix
         {
           if (i > j)
             if ( useFormatString )
-              SB.Append( temp.ToString(formatString) );
+              SB.Append( zero.ToString(formatString) );
             else
-              SB.Append( temp.ToString() );
+              SB.Append( zero.ToString() );
           else
             if ( useFormatString )
               SB.Append( dataVector_[DataIndex(i, j)].ToString(formatString) );
@@ -486,12 +486,12 @@ namespace CenterSpace.NMath.Matrix
       // For length l = n(n+1)/2, 2l = n(n+1) lies between n² and (n+1)², so floor(sqrt(2l)) is n.
       // For l = 6, 2l is 12, the square root is about 3.46, and 3*4 = 12 gives order 3. For l = 0
       // the result is order 0.
-      int n = 2*l;
-      int i = (int) Math.Floor( Math.Sqrt( (double) n ) );
-      // The product check rejects non-triangular lengths. For l = 5, i is 3 and 3*4 is not 10, so
-      // -1 is returned.
-      if ( i*(i+1) == n )
-        return i;
+      int size = 2*l;
+      int order = (int) Math.Floor( Math.Sqrt( size ) );
+      // The product check rejects non-triangular lengths. For l = 5, order is 3 and 3*4 is not 10,
+      // so -1 is returned.
+      if ( order*(order+1) == size )
+        return order;
       else
         return -1;
     }
