@@ -224,11 +224,7 @@ namespace CenterSpace.NMath.Matrix
         /// </summary>
         public object Clone()
         {
-            FloatVector dataVector =
-
-            (FloatVector)dataVector_.Clone();
-
-            return new FloatSymmetricMatrix( dataVector, order_, false );
+            return new FloatSymmetricMatrix( (FloatVector)dataVector_.Clone(), order_, false );
         }
 
         /// <summary>
