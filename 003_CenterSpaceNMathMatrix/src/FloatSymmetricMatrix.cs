@@ -390,9 +390,9 @@ namespace CenterSpace.NMath.Matrix
         /// </summary>
         private int CalculateSize( int l )
         {
-            int mn2 = 2 * l;
-            int s = (int)Math.Floor( System.Math.Sqrt( mn2 ) );
-            if ( s * (s + 1) == mn2 )
+            int twoLength = 2 * l;
+            int s = (int)Math.Floor( System.Math.Sqrt( twoLength ) );
+            if ( s * (s + 1) == twoLength )
                 return s;
             else
                 return -1;
