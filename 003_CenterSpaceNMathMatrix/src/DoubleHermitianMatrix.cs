@@ -482,7 +482,7 @@ namespace CenterSpace.NMath.Matrix
 
     #region Multiplication operators
 
-    ///<summary>Returns the matrix product of <paramref name="A"/> and 
+    ///<summary>Returns the element-wise product of <paramref name="A"/> and 
     ///<paramref name="B"/>.
     ///</summary>
     public static DoubleHermitianMatrix Multiply( 
@@ -635,7 +635,7 @@ namespace CenterSpace.NMath.Matrix
     }
 
     ///<summary>
-    /// Multiplication operator.  Returns the matrix product of 
+    /// Multiplication operator.  Returns the element-wise product of 
     /// <paramref name="A"/> and <paramref name="B"/>.
     ///</summary>
     /// <exception cref="MismatchedSizeException">When <paramref name="A"/> and 

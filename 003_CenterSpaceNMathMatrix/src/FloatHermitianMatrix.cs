@@ -501,7 +501,7 @@ namespace CenterSpace.NMath.Matrix
     }
 
     /// <summary>
-    /// Subtracts <c>A</c> from <c>B</c>, element-by-element.
+    /// Subtracts <c>B</c> from <c>A</c>, element-by-element.
     /// </summary>
     /// <returns>the element-by-element difference of A - B</returns>
     public static FloatHermitianMatrix Subtract(FloatHermitianMatrix A, FloatHermitianMatrix B)
