@@ -1071,24 +1071,24 @@ namespace CenterSpace.NMath.Matrix
       // results of the other diagonals from the diagonal with the larger bandwidth
       // to the sum.
 
-      DoubleSymBandMatrix min;
-      DoubleSymBandMatrix max;
+      DoubleSymBandMatrix wide;
+      DoubleSymBandMatrix narrow;
 
-      // Despite the names, min holds the operand with the larger half bandwidth and max the one
+      // wide holds the operand with the larger half bandwidth and narrow the one
       // with the smaller.
       if ( A.halfBandwidth_ >= B.halfBandwidth_ )
       {
-        min = A;
-        max = B;
+        wide = A;
+        narrow = B;
       }
       else
       {
-        min = B;
-        max = A;
+        wide = B;
+        narrow = A;
       }
 
       // The sum takes the larger half bandwidth so no diagonal of either operand is lost.
-      DoubleSymBandMatrix result = new DoubleSymBandMatrix( A.order_, min.halfBandwidth_ );
+      DoubleSymBandMatrix result = new DoubleSymBandMatrix( A.order_, wide.halfBandwidth_ );
 
       int d;
       Slice all = Slice.All;
@@ -1096,10 +1096,10 @@ namespace CenterSpace.NMath.Matrix
       // Shared diagonals are summed into the result's views; the outer ones come only from the
       // wider operand, since the other is zero there.
       for ( d = 0; d <= result.halfBandwidth_; d++ )
-        if ( d <= max.halfBandwidth_ )
+        if ( d <= narrow.halfBandwidth_ )
           DoubleVector.Add( A.Diagonal( d ), B.Diagonal( d ), result.Diagonal( d ) );
         else
-          result.Diagonal( d )[all] = min.Diagonal( d );
+          result.Diagonal( d )[all] = wide.Diagonal( d );
 
       return result;
     } // end DoubleSymBandMatrix operator +( DoubleSymBandMatrix, DoubleSymBandMatrix )
@@ -1174,26 +1174,26 @@ namespace CenterSpace.NMath.Matrix
       // results or if B has the larger bandwidth, the negative of these values to the
       // other diagonal values.
 
-      DoubleSymBandMatrix min;
-      DoubleSymBandMatrix max;
+      DoubleSymBandMatrix wide;
+      DoubleSymBandMatrix narrow;
 
       bool negate;
 
       // When B is the wider operand, its outer diagonals enter the difference negated, as 0 - B.
       if ( A.halfBandwidth_ >= B.halfBandwidth_ )
       {
-        min = A;
-        max = B;
+        wide = A;
+        narrow = B;
         negate = false;
       }
       else
       {
-        min = B;
-        max = A;
+        wide = B;
+        narrow = A;
         negate = true;
       }
 
-      DoubleSymBandMatrix result = new DoubleSymBandMatrix( A.order_, min.halfBandwidth_ );
+      DoubleSymBandMatrix result = new DoubleSymBandMatrix( A.order_, wide.halfBandwidth_ );
 
       int d;
       Slice all = Slice.All;
@@ -1201,20 +1201,20 @@ namespace CenterSpace.NMath.Matrix
       // Shared diagonals are subtracted element-wise; the outer ones come only from the wider
       // operand.
       for ( d = 0; d <= result.halfBandwidth_; d++ )
-        if ( d <= max.halfBandwidth_ )
+        if ( d <= narrow.halfBandwidth_ )
           DoubleVector.Subtract( A.Diagonal( d ), B.Diagonal( d ), result.Diagonal( d ) );
         else
         {
-          DoubleVector diagA = min.Diagonal( d );
-          DoubleVector diagV = result.Diagonal( d );
+          DoubleVector wideDiag = wide.Diagonal( d );
+          DoubleVector resultDiag = result.Diagonal( d );
 
           if ( negate )
           {
-            for ( int i = 0; i < diagA.Length; i++ )
-              diagV[i] = -diagA[i];
+            for ( int i = 0; i < wideDiag.Length; i++ )
+              resultDiag[i] = -wideDiag[i];
           }
           else
-            diagV[all] = diagA;
+            resultDiag[all] = wideDiag;
         }
 
       return result;
