@@ -515,26 +515,26 @@ namespace CenterSpace.NMath.Matrix
       // Throws if the new order is below the current bandwidth, since the constructor checks it.
       DoubleSymBandMatrix newMat = new DoubleSymBandMatrix( order, halfBandwidth_ );
 
-      DoubleVector diagA, diagV;
-      Slice with = new Slice( 0, 1 );
+      DoubleVector newDiag, oldDiag;
+      Slice leading = new Slice( 0, 1 );
       Slice all = Slice.All;
 
       for ( int i = 0; i <= halfBandwidth_; i++ )
       {
-        diagA = newMat.Diagonal( i );
-        diagV = Diagonal( i );
+        newDiag = newMat.Diagonal( i );
+        oldDiag = Diagonal( i );
 
         // When shrinking, the leading part of each old diagonal is kept; when growing, the old
         // diagonal fills the start and the rest stays zero.
-        if ( diagA.Length <= diagV.Length )
+        if ( newDiag.Length <= oldDiag.Length )
         {
-          with.Set( 0, diagA.Length, 1 );
-          diagA[all] = diagV[with];
+          leading.Set( 0, newDiag.Length, 1 );
+          newDiag[all] = oldDiag[leading];
         }
         else
         {
-          with.Set( 0, diagV.Length, 1 );
-          diagA[with] = diagV[all];
+          leading.Set( 0, oldDiag.Length, 1 );
+          newDiag[leading] = oldDiag[all];
         }
       }
 
@@ -573,24 +573,24 @@ namespace CenterSpace.NMath.Matrix
       // start as zero and dropped ones are discarded.
       int common_halfBandwidth = ( halfBandwidth < halfBandwidth_ ) ? halfBandwidth : halfBandwidth_;
 
-      DoubleVector diagA, diagV;
-      Slice with = new Slice( 0, 1 );
+      DoubleVector newDiag, oldDiag;
+      Slice leading = new Slice( 0, 1 );
       Slice all = Slice.All;
 
       for ( int i = 0; i <= common_halfBandwidth; i++ )
       {
-        diagA = newMat.Diagonal( i );
-        diagV = Diagonal( i );
+        newDiag = newMat.Diagonal( i );
+        oldDiag = Diagonal( i );
 
-        if ( diagA.Length <= diagV.Length )
+        if ( newDiag.Length <= oldDiag.Length )
         {
-          with.Set( 0, diagA.Length, 1 );
-          diagA[all] = diagV[with];
+          leading.Set( 0, newDiag.Length, 1 );
+          newDiag[all] = oldDiag[leading];
         }
         else
         {
-          with.Set( 0, diagV.Length, 1 );
-          diagA[with] = diagV[all];
+          leading.Set( 0, oldDiag.Length, 1 );
+          newDiag[leading] = oldDiag[all];
         }
       }
 
