@@ -362,13 +362,13 @@ namespace CenterSpace.NMath.Matrix
     {
       FloatSymBandMatrix tmp = new FloatSymBandMatrix( order, halfBandwidth );
 
-      int maxBW = ( halfBandwidth < halfBandwidth_ ) ? halfBandwidth : halfBandwidth_;
+      int commonBW = ( halfBandwidth < halfBandwidth_ ) ? halfBandwidth : halfBandwidth_;
 
       FloatVector tmpDiagView, diagView;
       Slice s1 = new Slice( 0, 1 );
       Slice sAll = Slice.All;
 
-      for ( int k = 0; k <= maxBW; k++ )
+      for ( int k = 0; k <= commonBW; k++ )
       {
         tmpDiagView = tmp.Diagonal( k );
         diagView = Diagonal( k );
