@@ -991,14 +991,14 @@ namespace CenterSpace.NMath.Matrix
                 else 
                 {
                     DoubleComplexVector big = bigBand.Diagonal(k);
-                    DoubleComplexVector small = c.Diagonal(k);
+                    DoubleComplexVector cDiag = c.Diagonal(k);
                     if (reverseOrder)
                     {
                         for (int i = 0; i < big.Length; i++)
-                            small[i] = -big[i];
+                            cDiag[i] = -big[i];
                     }
                     else
-                        small[ss] = big;
+                        cDiag[ss] = big;
                 }
             return c;
         }
