@@ -1017,10 +1017,10 @@ namespace CenterSpace.NMath.Matrix
             // takes the smaller half bandwidth. It stays Hermitian because conj(a*b) =
             // conj(a)*conj(b).
             int halfBandwidth = A.halfBandwidth_ < B.halfBandwidth_ ? A.halfBandwidth_ : B.halfBandwidth_ ;
-            DoubleHermitianBandMatrix a = new DoubleHermitianBandMatrix(A.order_, halfBandwidth);
-            for (int k = 0; k <= a.halfBandwidth_; k++) 
-                DoubleComplexVector.Multiply(A.Diagonal(k), B.Diagonal(k), a.Diagonal(k));
-            return a;
+            DoubleHermitianBandMatrix c = new DoubleHermitianBandMatrix(A.order_, halfBandwidth);
+            for (int k = 0; k <= c.halfBandwidth_; k++) 
+                DoubleComplexVector.Multiply(A.Diagonal(k), B.Diagonal(k), c.Diagonal(k));
+            return c;
         }
 
         public static DoubleHermitianBandMatrix operator* (DoubleComplex s, DoubleHermitianBandMatrix A)
@@ -1051,10 +1051,10 @@ namespace CenterSpace.NMath.Matrix
             // diagonals up to A's half bandwidth are used.
             if (A.halfBandwidth_ > B.halfBandwidth_) 
                 throw new MismatchedSizeException("Dividing banded matrices, incompatible bandwidths");
-            DoubleHermitianBandMatrix a = new DoubleHermitianBandMatrix(A.order_, A.halfBandwidth_);
-            for (int k = 0; k <= a.halfBandwidth_; k++) 
-                DoubleComplexVector.Divide(A.Diagonal(k), B.Diagonal(k), a.Diagonal(k));
-            return a;
+            DoubleHermitianBandMatrix c = new DoubleHermitianBandMatrix(A.order_, A.halfBandwidth_);
+            for (int k = 0; k <= c.halfBandwidth_; k++) 
+                DoubleComplexVector.Divide(A.Diagonal(k), B.Diagonal(k), c.Diagonal(k));
+            return c;
         }
         
         /// <summary>
