@@ -847,27 +847,27 @@ namespace CenterSpace.NMath.Matrix
         throw new
           MismatchedSizeException( "Adding Hermitian banded matrices", A.order_, A.order_, B.order_, B.order_ );
 
-      FloatHermitianBandMatrix AOrig, BOrig;
+      FloatHermitianBandMatrix wide, narrow;
       // The result takes the wider band; diagonals past the narrower band are copied from the
       // wider matrix alone.
       if ( A.halfBandwidth_ >= B.halfBandwidth_ )
       {
-        AOrig = A;
-        BOrig = B;
+        wide = A;
+        narrow = B;
       }
       else
       {
-        AOrig = B;
-        BOrig = A;
+        wide = B;
+        narrow = A;
       }
 
-      FloatHermitianBandMatrix retHerm = new FloatHermitianBandMatrix( A.order_, AOrig.halfBandwidth_ );
+      FloatHermitianBandMatrix retHerm = new FloatHermitianBandMatrix( A.order_, wide.halfBandwidth_ );
       for ( Int32 i = 0; i <= retHerm.halfBandwidth_; i++ )
       {
-        if ( i <= BOrig.halfBandwidth_ )
+        if ( i <= narrow.halfBandwidth_ )
           FloatComplexVector.Add( A.Diagonal(i), B.Diagonal(i), retHerm.Diagonal(i) );
         else
-          retHerm.Diagonal(i)[Slice.All] = AOrig.Diagonal(i);
+          retHerm.Diagonal(i)[Slice.All] = wide.Diagonal(i);
       }
       return retHerm;
     }
@@ -883,37 +883,37 @@ namespace CenterSpace.NMath.Matrix
         throw new
           MismatchedSizeException( "Subtracting Hermitian banded matrices", A.order_, A.order_, B.order_, B.order_ );
 
-      FloatHermitianBandMatrix AOrig, BOrig;
+      FloatHermitianBandMatrix wide, narrow;
       Boolean BNeg;
       if ( A.halfBandwidth_ >= B.halfBandwidth_ )
       {
-        AOrig = A;
-        BOrig = B;
+        wide = A;
+        narrow = B;
         BNeg = false;
       }
       else
       {
-        AOrig = B;
-        BOrig = A;
+        wide = B;
+        narrow = A;
         // When B has the wider band, its outer diagonals must be negated because they are
         // subtracted from the zeros of A.
         BNeg = true;
       }
 
-      FloatHermitianBandMatrix retHerm = new FloatHermitianBandMatrix( A.order_, AOrig.halfBandwidth_ );
+      FloatHermitianBandMatrix retHerm = new FloatHermitianBandMatrix( A.order_, wide.halfBandwidth_ );
       for ( Int32 i = 0; i <= retHerm.halfBandwidth_; i++ )
       {
-        if ( i <= BOrig.halfBandwidth_ )
+        if ( i <= narrow.halfBandwidth_ )
           FloatComplexVector.Subtract( A.Diagonal(i), B.Diagonal(i), retHerm.Diagonal(i) );
         else
         {
-          FloatComplexVector AOrigDiag = AOrig.Diagonal(i);
+          FloatComplexVector wideDiag = wide.Diagonal(i);
           FloatComplexVector retHermDiag = retHerm.Diagonal(i);
           if ( BNeg )
-            for ( Int32 j = 0; j < AOrigDiag.Length; j++ )
-              retHermDiag[j] = -AOrigDiag[j];
+            for ( Int32 j = 0; j < wideDiag.Length; j++ )
+              retHermDiag[j] = -wideDiag[j];
           else
-            retHermDiag[Slice.All] = AOrigDiag;
+            retHermDiag[Slice.All] = wideDiag;
         }
       }
       return retHerm;
