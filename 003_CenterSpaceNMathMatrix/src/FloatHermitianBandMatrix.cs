@@ -593,8 +593,8 @@ namespace CenterSpace.NMath.Matrix
       StringBuilder matStr = new StringBuilder();
       // The header shows the half-bandwidth then order x order; the third argument is unused by
       // the format.
-      String blank = string.Format( "{0} {1}x{1} [ ", halfBandwidth_, order_, order_ );
-      matStr.Append( blank );
+      String header = string.Format( "{0} {1}x{1} [ ", halfBandwidth_, order_, order_ );
+      matStr.Append( header );
 
       for ( Int32 i = 0; i < order_; i++ )
       {
