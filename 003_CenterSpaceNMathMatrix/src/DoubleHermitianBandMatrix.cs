@@ -407,7 +407,7 @@ namespace CenterSpace.NMath.Matrix
             // Deep copy: the data vector is cloned, so the copy shares no storage with this
             // matrix.
             return new DoubleHermitianBandMatrix(
-                dataVector_.Clone(), order_, 
+                (DoubleComplexVector) dataVector_.Clone(), order_, 
                 halfBandwidth_);
         }
         
@@ -432,7 +432,7 @@ namespace CenterSpace.NMath.Matrix
         {
             // Replacing the reference detaches only this instance; the other matrix keeps the old
             // vector.
-            dataVector_ = dataVector_.Clone();
+            dataVector_ = (DoubleComplexVector) dataVector_.Clone();
         }
         
         /// <summary>

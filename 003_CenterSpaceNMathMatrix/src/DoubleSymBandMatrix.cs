@@ -320,7 +320,7 @@ namespace CenterSpace.NMath.Matrix
     {
       // The data vector is cloned first so the new matrix owns separate storage; the constructor
       // alone would share it.
-      return new DoubleSymBandMatrix( dataVector_.Clone(), order_, halfBandwidth_ );
+      return new DoubleSymBandMatrix( (DoubleVector)dataVector_.Clone(), order_, halfBandwidth_ );
     }
 
     /// <summary>
@@ -341,7 +341,7 @@ namespace CenterSpace.NMath.Matrix
     {
       // Replaces the shared vector with a private clone; other matrices still holding the old
       // vector keep it.
-      dataVector_ = dataVector_.Clone();
+      dataVector_ = (DoubleVector)dataVector_.Clone();
     }
 
     /// <summary>

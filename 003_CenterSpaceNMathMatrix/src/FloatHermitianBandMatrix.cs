@@ -341,7 +341,7 @@ namespace CenterSpace.NMath.Matrix
     {
       // The data is cloned first and then wrapped, so the clone shares no storage with this
       // matrix.
-      return new FloatHermitianBandMatrix( dataVector_.Clone(), order_, halfBandwidth_ );
+      return new FloatHermitianBandMatrix( (FloatComplexVector) dataVector_.Clone(), order_, halfBandwidth_ );
     }
 
     /// <summary>
@@ -359,7 +359,7 @@ namespace CenterSpace.NMath.Matrix
     public void DeepenThisCopy()
     {
       // Replacing the vector breaks sharing with any shallow copy; those copies keep the old data.
-      dataVector_ = dataVector_.Clone();
+      dataVector_ = (FloatComplexVector) dataVector_.Clone();
     }
 
     /// <summary>

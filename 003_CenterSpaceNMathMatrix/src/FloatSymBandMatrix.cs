@@ -210,7 +210,7 @@ namespace CenterSpace.NMath.Matrix
     public Object Clone()
     {
       // Deep copy: the storage vector is cloned before it is wrapped.
-      return new FloatSymBandMatrix( dataVector_.Clone(), order_, halfBandwidth_ );
+      return new FloatSymBandMatrix( (FloatVector) dataVector_.Clone(), order_, halfBandwidth_ );
     }
     /// <summary>
     /// The copy shares dataVector_ with this matrix, so writes through either one show in both
@@ -222,7 +222,7 @@ namespace CenterSpace.NMath.Matrix
     }
     public void DeepenThisCopy()
     {
-      dataVector_ = dataVector_.Clone();
+      dataVector_ = (FloatVector) dataVector_.Clone();
     }
     /// <summary>
     /// The first k columns are contiguous in column-major band storage, so the first
