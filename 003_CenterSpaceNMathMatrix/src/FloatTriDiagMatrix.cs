@@ -432,7 +432,7 @@ namespace CenterSpace.NMath.Matrix
     /// </remarks>
     public FloatVector Diagonal(int k)
     {
-      int start, stop;
+      int start, length;
       if ( k >= 0 )
       {
         if ( k > cols_ - 1 )
@@ -444,12 +444,12 @@ namespace CenterSpace.NMath.Matrix
         }
         // The length of the diagonal is min(rows, cols - k); for a 5x5 matrix, diagonal 1 has 4
         // entries.
-        stop = rows_ < cols_ - k ? rows_ : cols_ - k;
+        length = rows_ < cols_ - k ? rows_ : cols_ - k;
         // Diagonals beyond the band return a fresh zero vector of the proper length; writes to it
         // never reach the matrix.
         if ( k > 1 )
         {
-          return new FloatVector(stop);
+          return new FloatVector(length);
         }
         start = k == 0? 1 : 3;
       }
@@ -462,16 +462,16 @@ namespace CenterSpace.NMath.Matrix
             k, rows_);
           throw new System.IndexOutOfRangeException(msg);
         }
-        stop = cols_ < rows_ + k ? cols_ : rows_ + k;
+        length = cols_ < rows_ + k ? cols_ : rows_ + k;
         if ( -k > 1 )
         {
-          return new FloatVector(stop);
+          return new FloatVector(length);
         }
         start = 2;
       }
       // A slice with stride 3 gives a view into dataVector_, so writing to the returned vector
       // changes the matrix.
-      return dataVector_[new Slice(start,stop,3)];
+      return dataVector_[new Slice(start,length,3)];
     }
     
     /// <summary>
@@ -619,7 +619,7 @@ namespace CenterSpace.NMath.Matrix
     // only used within private methods for internal diagonal slices
     Slice DiagonalSlice( int k )
     {
-      int start, stop;
+      int start, length;
       if ( k >= 0 )
       {
         // Only diagonals -1, 0 and 1 have storage; the public Diagonal method gives zero vectors
@@ -631,7 +631,7 @@ namespace CenterSpace.NMath.Matrix
             k, cols_);
           throw new System.IndexOutOfRangeException(msg);
         }
-        stop = rows_ < cols_ - k ? rows_ : cols_ - k;
+        length = rows_ < cols_ - k ? rows_ : cols_ - k;
         start = k == 0 ? 1 : 3;
       }
       else
@@ -643,10 +643,10 @@ namespace CenterSpace.NMath.Matrix
             k, rows_);
           throw new System.IndexOutOfRangeException(msg);
         }
-        stop = cols_ < rows_ + k ? cols_ : rows_ + k;
+        length = cols_ < rows_ + k ? cols_ : rows_ + k;
         start = 2;
       }
-      return new Slice(start, stop, 3);
+      return new Slice(start, length, 3);
     }
 
     #endregion
