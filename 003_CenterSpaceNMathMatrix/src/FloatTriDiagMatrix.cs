@@ -534,24 +534,24 @@ namespace CenterSpace.NMath.Matrix
     public void Resize( int rows, int cols )
     {
       FloatTriDiagMatrix result = new FloatTriDiagMatrix(rows, cols);
-      FloatVector v1, v2;
-      Slice s1 = new Slice(0, 1), s2 = Slice.All;
+      FloatVector newDiag, oldDiag;
+      Slice s = new Slice(0, 1), all = Slice.All;
       for (int i = -1; i <= 1; i++)
       {
         // taking full slices would keep us from adjusting the length
-        v1 = result.Diagonal(i);
-        v2 = Diagonal(i);
+        newDiag = result.Diagonal(i);
+        oldDiag = Diagonal(i);
         // Only the shorter of the two diagonal lengths is copied. A smaller size cuts the
         // diagonals short; a larger size leaves the added entries zero.
-        if (v1.Length <= v2.Length)
+        if (newDiag.Length <= oldDiag.Length)
         {
-          s1.Set(0, v1.Length, 1);
-          v1[s2] = v2[s1];
+          s.Set(0, newDiag.Length, 1);
+          newDiag[all] = oldDiag[s];
         }
         else
         {
-          s1.Set(0, v2.Length, 1);
-          v1[s1] = v2[s2];
+          s.Set(0, oldDiag.Length, 1);
+          newDiag[s] = oldDiag[all];
         }
       }
       // The new storage takes effect only after every band has been copied, since Diagonal(i)
