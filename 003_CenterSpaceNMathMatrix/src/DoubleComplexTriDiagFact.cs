@@ -242,14 +242,14 @@ public class DoubleComplexTriDiagFact : ICloneable, ISerializable
     else
     {
       char nrm;
-      double val;
+      double matrixNorm;
 
       switch ( norm )
       {
       case NormType.OneNorm:
-        val = oneNorm_; nrm = '1'; break;
+        matrixNorm = oneNorm_; nrm = '1'; break;
       case NormType.InfinityNorm:
-        val = infNorm_; nrm = 'I'; break;
+        matrixNorm = infNorm_; nrm = 'I'; break;
       default:
         throw new InvalidArgumentException(
           "Invalid norm type in DoubleComplexTriDiagFact::ConditionNumber." );
@@ -258,7 +258,7 @@ public class DoubleComplexTriDiagFact : ICloneable, ISerializable
       // Uses the norm of A saved before factoring; when Factor ran without estimateCond this is
       // -1.
       double cond = MatrixDotNetBlas.CondNumberFromTriDiagLU(
-        (sbyte) nrm, d_.Length, dl_.DataBlock, d_.DataBlock, du_.DataBlock, du2_.DataBlock, ipvt_, val);
+        (sbyte) nrm, d_.Length, dl_.DataBlock, d_.DataBlock, du_.DataBlock, du2_.DataBlock, ipvt_, matrixNorm);
 
       if ( cond < 0 )
       {

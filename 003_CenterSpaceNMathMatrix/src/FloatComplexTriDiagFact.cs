@@ -473,19 +473,19 @@ namespace CenterSpace.NMath.Matrix
             return 0.0F;
          }
 
-         sbyte which;
-         float n;
+         sbyte normType;
+         float matrixNorm;
          switch ( norm )
          {
             case NormType.OneNorm:
                // The estimator needs the norm of the original A, which Factor stored before
                // overwriting the factors. If Factor skipped the estimate, -1 is passed.
-               n = oneNorm_;
-               which = (sbyte)'1';
+               matrixNorm = oneNorm_;
+               normType = (sbyte)'1';
                break;
             case NormType.InfinityNorm:
-               n = infNorm_;
-               which = (sbyte)'I';
+               matrixNorm = infNorm_;
+               normType = (sbyte)'I';
                break;
             default:
                throw new InvalidArgumentException( "Invalid norm type in " +
@@ -493,25 +493,25 @@ namespace CenterSpace.NMath.Matrix
                                                    "::ConditionNumber." );
          }
 
-         float val = 
-            MatrixDotNetBlas.CondNumberFromTriDiagLU( which,
+         float rcond = 
+            MatrixDotNetBlas.CondNumberFromTriDiagLU( normType,
                                                       d_.Length,
                                                       dl_.DataBlock,
                                                       d_.DataBlock,
                                                       du_.DataBlock,
                                                       du2_.DataBlock,
                                                       ipvt_,
-                                                      n );
+                                                      matrixNorm );
          // A negative result is read as an argument error code and reported with its sign flipped.
-         if ( val < 0.0F )
+         if ( rcond < 0.0F )
          {
             string msg = 
                "Ivalid parameter in call to " +
-               "MatrixDotNetBlas.CondNumberFromTriDiagLU: " + (-val);
+               "MatrixDotNetBlas.CondNumberFromTriDiagLU: " + (-rcond);
             throw new NMathException( msg );
          }
 
-         return val;
+         return rcond;
       }
 
       #endregion

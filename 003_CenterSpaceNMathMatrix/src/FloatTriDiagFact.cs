@@ -414,7 +414,7 @@ namespace CenterSpace.NMath.Matrix
       // Zero is returned for a singular factorization without calling the native routine.
       if ( IsSingular )
         return 0;
-      sbyte trans;
+      sbyte normType;
       float mat_norm;
       
       // Only the One and Infinity norms are accepted; each one pairs its stored norm with the flag
@@ -424,18 +424,18 @@ namespace CenterSpace.NMath.Matrix
         case NormType.OneNorm :
           // If Factor ran with estimateCond false, this holds -1 rather than a real norm.
           mat_norm = oneNorm_;
-          trans = (sbyte)'1';
+          normType = (sbyte)'1';
           break;
         case NormType.InfinityNorm :
           mat_norm = infNorm_;
-          trans = (sbyte)'I';
+          normType = (sbyte)'I';
           break;
         default :
           throw new InvalidArgumentException(
                         "Invalid norm type in FloatTriDiagFact::ConditionNumber.");
       }
 
-      float rcond = MatrixKernel.MatrixDotNetBlas.CondNumberFromTriDiagLU(trans, d_.Length, 
+      float rcond = MatrixKernel.MatrixDotNetBlas.CondNumberFromTriDiagLU(normType, d_.Length, 
                                                            dl_.DataBlock,
                                                            d_.DataBlock,
                                                            du_.DataBlock, 
