@@ -214,15 +214,15 @@ public class DoubleComplexTriDiagFact : ICloneable, ISerializable
     {
       // The pivot entries are compared with the zero-based row index; each swap flips the sign of
       // the product of U's diagonal.
-      int det = 1;
+      int sign = 1;
 
       for ( int i=0; i < ipvt_.Length; ++i )
         if ( i != ipvt_[i] ) 
-          det = -det;
+          sign = -sign;
 
       // After factoring, d_ holds U's diagonal, so the product of its entries times the sign is
       // the determinant.
-      return det * NMathFunctions.Product( d_);
+      return sign * NMathFunctions.Product( d_);
     }
   }
 
