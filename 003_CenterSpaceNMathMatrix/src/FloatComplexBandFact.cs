@@ -249,9 +249,9 @@ namespace CenterSpace.NMath.Matrix
         {
             // A single right-hand side is solved as a one-column matrix, and column 0 of the
             // result is the solution.
-            FloatComplexMatrix A = new FloatComplexMatrix( b );
-            FloatComplexMatrix B = Solve( A );
-            return B.Col( 0 );
+            FloatComplexMatrix B = new FloatComplexMatrix( b );
+            FloatComplexMatrix X = Solve( B );
+            return X.Col( 0 );
         }
 
         //===========================================================================
