@@ -400,33 +400,33 @@ namespace CenterSpace.NMath.Matrix
 
          // Copy over matrix.
          Range selector = new Range(0,0);
-         int bi = A.LowerBandwidth;
-			int nextRow;
+         int row = A.LowerBandwidth;
+			int d;
 
          // Upper diagonals go into storage rows LowerBandwidth .. LowerBandwidth+UpperBandwidth-1,
          // right-aligned, because superdiagonal k has no entries in its first k columns. Example:
          // with 5 columns, diagonal 2 has length 3 and fills columns 2..4.
-         for( nextRow = A.UpperBandwidth; nextRow >= 1; --nextRow )
+         for( d = A.UpperBandwidth; d >= 1; --d )
          {
-            DoubleComplexVector diag = A.Diagonal( nextRow );
+            DoubleComplexVector diag = A.Diagonal( d );
 
             // The selector ends at the last column, so the diagonal fills that row's rightmost
             // diag.Length entries.
             selector.Set( A.Cols-diag.Length, Position.End, 1 );
-				luFact_.Row(bi)[selector] = diag;
-				++bi;
+				luFact_.Row(row)[selector] = diag;
+				++row;
          }
 
          // The main diagonal lands in storage row LowerBandwidth+UpperBandwidth, and subdiagonals
          // follow below it, left-aligned, since they end at the last row. The first LowerBandwidth
          // storage rows are left empty as room for fill-in from row interchanges.
-         for( nextRow = 0; nextRow >= -A.LowerBandwidth; --nextRow )
+         for( d = 0; d >= -A.LowerBandwidth; --d )
          {
-				DoubleComplexVector diag = A.Diagonal( nextRow );
+				DoubleComplexVector diag = A.Diagonal( d );
 
             selector.Set( 0, diag.Length-1, 1 );
-				luFact_.Row(bi)[selector] = diag;
-				++bi;
+				luFact_.Row(row)[selector] = diag;
+				++row;
          }
          
          // Only info_ records the outcome. A positive value makes IsSingular true, and Solve,

@@ -469,7 +469,7 @@ namespace CenterSpace.NMath.Matrix
             // Upper diagonals start at row kl, not at row 0, leaving the fill-in rows above them
             // empty. The farthest superdiagonal goes highest, so diagonal ku lands in row kl and
             // diagonal 1 lands in row kl+ku-1.
-            int d = A.LowerBandwidth;
+            int row = A.LowerBandwidth;
             for ( i = A.UpperBandwidth; i >= 1; i-- )
             {
                 FloatComplexVector diag = A.Diagonal( i );
@@ -477,8 +477,8 @@ namespace CenterSpace.NMath.Matrix
                 // This keeps each entry in the column of its original element. For example, with
                 // n=4 diagonal 2 has length 2 and fills columns 2..3.
                 r.Set( A.Cols - diag.Length, Position.End, 1 );
-                luFact_.Row( d )[ r ] = diag;
-                d++;
+                luFact_.Row( row )[ r ] = diag;
+                row++;
             }
 
             // Lastly - copy main and lower diagonals
@@ -489,8 +489,8 @@ namespace CenterSpace.NMath.Matrix
                 // Main and lower diagonals are left-aligned, from column 0. The main diagonal ends
                 // in row kl+ku, and subdiagonal j ends in row kl+ku+j.
                 r.Set( 0, diag.Length - 1, 1 );
-                luFact_.Row( d )[ r ] = diag;
-                d++;
+                luFact_.Row( row )[ r ] = diag;
+                row++;
             }
 
             // A positive result means a zero pivot was found, and IsSingular reports it. The
