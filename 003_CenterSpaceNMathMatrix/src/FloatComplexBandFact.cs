@@ -328,8 +328,8 @@ namespace CenterSpace.NMath.Matrix
             // A singular factorization returns 0 here without calling the estimator.
             if ( IsSingular )
                 return 0;
-            char c;
-            float norm_;
+            char normType;
+            float matrixNorm;
 
             switch ( norm )
             {
@@ -337,21 +337,21 @@ namespace CenterSpace.NMath.Matrix
                     // These norms come from the matrix as it was at Factor time. If Factor ran
                     // with estimateCond false they are -1, and that value is passed on as it
                     // stands.
-                    norm_ = oneNorm_;
-                    c = '1';
+                    matrixNorm = oneNorm_;
+                    normType = '1';
                     break;
                 case NormType.InfinityNorm:
-                    norm_ = infNorm_;
-                    c = 'I';
+                    matrixNorm = infNorm_;
+                    normType = 'I';
                     break;
                 default:
                     throw new InvalidArgumentException( "Invalid norm type in " +
                         "FloatComplexBandFact::ConditionNumber." );
             }
 
-            float rcond = MatrixDotNetBlas.CondNumberFromBandFact( (sbyte)c, Rows,
+            float rcond = MatrixDotNetBlas.CondNumberFromBandFact( (sbyte)normType, Rows,
                     lowerBandwidth_, upperBandwidth_,
-                    luFact_.DataBlock, luFact_.Rows, ipvt_, norm_ );
+                    luFact_.DataBlock, luFact_.Rows, ipvt_, matrixNorm );
 
             // A negative result is treated as a bad-argument report from the estimator and thrown,
             // not returned.
