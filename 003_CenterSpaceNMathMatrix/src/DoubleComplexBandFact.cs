@@ -316,23 +316,23 @@ namespace CenterSpace.NMath.Matrix
       {
          // The internal constructor is used so that Factor does not run again. Every field is set
          // below.
-         DoubleComplexBandFact Clone = new DoubleComplexBandFact();
+         DoubleComplexBandFact clone = new DoubleComplexBandFact();
 
-         Clone.luFact_ = (DoubleComplexMatrix)luFact_.Clone();
-         Clone.rows_ = rows_;
-         Clone.upperBandwidth_ = upperBandwidth_;
-         Clone.lowerBandwidth_ = lowerBandwidth_;
+         clone.luFact_ = (DoubleComplexMatrix)luFact_.Clone();
+         clone.rows_ = rows_;
+         clone.upperBandwidth_ = upperBandwidth_;
+         clone.lowerBandwidth_ = lowerBandwidth_;
 
          // The pivot array is copied rather than shared, so the clone stays independent of this
          // object.
-         Clone.ipvt_ = new int[ipvt_.Length];
-         System.Array.Copy( ipvt_, Clone.ipvt_, ipvt_.Length );
+         clone.ipvt_ = new int[ipvt_.Length];
+         System.Array.Copy( ipvt_, clone.ipvt_, ipvt_.Length );
 
-         Clone.oneNorm_ = oneNorm_;
-         Clone.infNorm_ = infNorm_;
-         Clone.info_ = info_;
+         clone.oneNorm_ = oneNorm_;
+         clone.infNorm_ = infNorm_;
+         clone.info_ = info_;
 
-         return Clone;
+         return clone;
       }
 
 		#endregion
