@@ -144,10 +144,9 @@ namespace CenterSpace.NMath.Matrix
          DoubleComplexMatrix X = (DoubleComplexMatrix)B.Clone();
 
          char mode = 'N';
-         SByte mode_i = (SByte)mode;
          // Mode 'N' solves with A itself, not with its transpose. The leading dimension passed is
          // the band storage row count, not Rows.
-         int result = MatrixDotNetBlas.SolveFromBandFact(mode_i, Rows,
+         int result = MatrixDotNetBlas.SolveFromBandFact((SByte)mode, Rows,
             lowerBandwidth_, upperBandwidth_,
             B.Cols, luFact_.DataBlock, luFact_.Rows, 
 				ipvt_, X.DataBlock, X.Rows);
