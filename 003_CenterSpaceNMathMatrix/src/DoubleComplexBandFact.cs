@@ -144,10 +144,9 @@ namespace CenterSpace.NMath.Matrix
          DoubleComplexMatrix X = (DoubleComplexMatrix)B.Clone();
 
          char mode = 'N';
-         SByte mode_i = (SByte)mode;
          // Mode 'N' solves with A itself, not with its transpose. The leading dimension passed is
          // the band storage row count, not Rows.
-         int result = MatrixDotNetBlas.SolveFromBandFact(mode_i, Rows,
+         int result = MatrixDotNetBlas.SolveFromBandFact((SByte)mode, Rows,
             lowerBandwidth_, upperBandwidth_,
             B.Cols, luFact_.DataBlock, luFact_.Rows, 
 				ipvt_, X.DataBlock, X.Rows);
@@ -316,23 +315,23 @@ namespace CenterSpace.NMath.Matrix
       {
          // The internal constructor is used so that Factor does not run again. Every field is set
          // below.
-         DoubleComplexBandFact Clone = new DoubleComplexBandFact();
+         DoubleComplexBandFact clone = new DoubleComplexBandFact();
 
-         Clone.luFact_ = (DoubleComplexMatrix)luFact_.Clone();
-         Clone.rows_ = rows_;
-         Clone.upperBandwidth_ = upperBandwidth_;
-         Clone.lowerBandwidth_ = lowerBandwidth_;
+         clone.luFact_ = (DoubleComplexMatrix)luFact_.Clone();
+         clone.rows_ = rows_;
+         clone.upperBandwidth_ = upperBandwidth_;
+         clone.lowerBandwidth_ = lowerBandwidth_;
 
          // The pivot array is copied rather than shared, so the clone stays independent of this
          // object.
-         Clone.ipvt_ = new int[ipvt_.Length];
-         System.Array.Copy( ipvt_, Clone.ipvt_, ipvt_.Length );
+         clone.ipvt_ = new int[ipvt_.Length];
+         System.Array.Copy( ipvt_, clone.ipvt_, ipvt_.Length );
 
-         Clone.oneNorm_ = oneNorm_;
-         Clone.infNorm_ = infNorm_;
-         Clone.info_ = info_;
+         clone.oneNorm_ = oneNorm_;
+         clone.infNorm_ = infNorm_;
+         clone.info_ = info_;
 
-         return Clone;
+         return clone;
       }
 
 		#endregion
@@ -400,33 +399,33 @@ namespace CenterSpace.NMath.Matrix
 
          // Copy over matrix.
          Range selector = new Range(0,0);
-         int bi = A.LowerBandwidth;
-			int nextRow;
+         int row = A.LowerBandwidth;
+			int d;
 
          // Upper diagonals go into storage rows LowerBandwidth .. LowerBandwidth+UpperBandwidth-1,
          // right-aligned, because superdiagonal k has no entries in its first k columns. Example:
          // with 5 columns, diagonal 2 has length 3 and fills columns 2..4.
-         for( nextRow = A.UpperBandwidth; nextRow >= 1; --nextRow )
+         for( d = A.UpperBandwidth; d >= 1; --d )
          {
-            DoubleComplexVector diag = A.Diagonal( nextRow );
+            DoubleComplexVector diag = A.Diagonal( d );
 
             // The selector ends at the last column, so the diagonal fills that row's rightmost
             // diag.Length entries.
             selector.Set( A.Cols-diag.Length, Position.End, 1 );
-				luFact_.Row(bi)[selector] = diag;
-				++bi;
+				luFact_.Row(row)[selector] = diag;
+				++row;
          }
 
          // The main diagonal lands in storage row LowerBandwidth+UpperBandwidth, and subdiagonals
          // follow below it, left-aligned, since they end at the last row. The first LowerBandwidth
          // storage rows are left empty as room for fill-in from row interchanges.
-         for( nextRow = 0; nextRow >= -A.LowerBandwidth; --nextRow )
+         for( d = 0; d >= -A.LowerBandwidth; --d )
          {
-				DoubleComplexVector diag = A.Diagonal( nextRow );
+				DoubleComplexVector diag = A.Diagonal( d );
 
             selector.Set( 0, diag.Length-1, 1 );
-				luFact_.Row(bi)[selector] = diag;
-				++bi;
+				luFact_.Row(row)[selector] = diag;
+				++row;
          }
          
          // Only info_ records the outcome. A positive value makes IsSingular true, and Solve,

@@ -249,9 +249,9 @@ namespace CenterSpace.NMath.Matrix
         {
             // A single right-hand side is solved as a one-column matrix, and column 0 of the
             // result is the solution.
-            FloatComplexMatrix A = new FloatComplexMatrix( b );
-            FloatComplexMatrix B = Solve( A );
-            return B.Col( 0 );
+            FloatComplexMatrix B = new FloatComplexMatrix( b );
+            FloatComplexMatrix X = Solve( B );
+            return X.Col( 0 );
         }
 
         //===========================================================================
@@ -328,8 +328,8 @@ namespace CenterSpace.NMath.Matrix
             // A singular factorization returns 0 here without calling the estimator.
             if ( IsSingular )
                 return 0;
-            char c;
-            float norm_;
+            char normType;
+            float matrixNorm;
 
             switch ( norm )
             {
@@ -337,21 +337,21 @@ namespace CenterSpace.NMath.Matrix
                     // These norms come from the matrix as it was at Factor time. If Factor ran
                     // with estimateCond false they are -1, and that value is passed on as it
                     // stands.
-                    norm_ = oneNorm_;
-                    c = '1';
+                    matrixNorm = oneNorm_;
+                    normType = '1';
                     break;
                 case NormType.InfinityNorm:
-                    norm_ = infNorm_;
-                    c = 'I';
+                    matrixNorm = infNorm_;
+                    normType = 'I';
                     break;
                 default:
                     throw new InvalidArgumentException( "Invalid norm type in " +
                         "FloatComplexBandFact::ConditionNumber." );
             }
 
-            float rcond = MatrixDotNetBlas.CondNumberFromBandFact( (sbyte)c, Rows,
+            float rcond = MatrixDotNetBlas.CondNumberFromBandFact( (sbyte)normType, Rows,
                     lowerBandwidth_, upperBandwidth_,
-                    luFact_.DataBlock, luFact_.Rows, ipvt_, norm_ );
+                    luFact_.DataBlock, luFact_.Rows, ipvt_, matrixNorm );
 
             // A negative result is treated as a bad-argument report from the estimator and thrown,
             // not returned.
@@ -469,7 +469,7 @@ namespace CenterSpace.NMath.Matrix
             // Upper diagonals start at row kl, not at row 0, leaving the fill-in rows above them
             // empty. The farthest superdiagonal goes highest, so diagonal ku lands in row kl and
             // diagonal 1 lands in row kl+ku-1.
-            int d = A.LowerBandwidth;
+            int row = A.LowerBandwidth;
             for ( i = A.UpperBandwidth; i >= 1; i-- )
             {
                 FloatComplexVector diag = A.Diagonal( i );
@@ -477,8 +477,8 @@ namespace CenterSpace.NMath.Matrix
                 // This keeps each entry in the column of its original element. For example, with
                 // n=4 diagonal 2 has length 2 and fills columns 2..3.
                 r.Set( A.Cols - diag.Length, Position.End, 1 );
-                luFact_.Row( d )[ r ] = diag;
-                d++;
+                luFact_.Row( row )[ r ] = diag;
+                row++;
             }
 
             // Lastly - copy main and lower diagonals
@@ -489,8 +489,8 @@ namespace CenterSpace.NMath.Matrix
                 // Main and lower diagonals are left-aligned, from column 0. The main diagonal ends
                 // in row kl+ku, and subdiagonal j ends in row kl+ku+j.
                 r.Set( 0, diag.Length - 1, 1 );
-                luFact_.Row( d )[ r ] = diag;
-                d++;
+                luFact_.Row( row )[ r ] = diag;
+                row++;
             }
 
             // A positive result means a zero pivot was found, and IsSingular reports it. The

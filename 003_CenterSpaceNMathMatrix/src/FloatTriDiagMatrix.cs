@@ -432,7 +432,7 @@ namespace CenterSpace.NMath.Matrix
     /// </remarks>
     public FloatVector Diagonal(int k)
     {
-      int start, stop;
+      int start, length;
       if ( k >= 0 )
       {
         if ( k > cols_ - 1 )
@@ -444,12 +444,12 @@ namespace CenterSpace.NMath.Matrix
         }
         // The length of the diagonal is min(rows, cols - k); for a 5x5 matrix, diagonal 1 has 4
         // entries.
-        stop = rows_ < cols_ - k ? rows_ : cols_ - k;
+        length = rows_ < cols_ - k ? rows_ : cols_ - k;
         // Diagonals beyond the band return a fresh zero vector of the proper length; writes to it
         // never reach the matrix.
         if ( k > 1 )
         {
-          return new FloatVector(stop);
+          return new FloatVector(length);
         }
         start = k == 0? 1 : 3;
       }
@@ -462,16 +462,16 @@ namespace CenterSpace.NMath.Matrix
             k, rows_);
           throw new System.IndexOutOfRangeException(msg);
         }
-        stop = cols_ < rows_ + k ? cols_ : rows_ + k;
+        length = cols_ < rows_ + k ? cols_ : rows_ + k;
         if ( -k > 1 )
         {
-          return new FloatVector(stop);
+          return new FloatVector(length);
         }
         start = 2;
       }
       // A slice with stride 3 gives a view into dataVector_, so writing to the returned vector
       // changes the matrix.
-      return dataVector_[new Slice(start,stop,3)];
+      return dataVector_[new Slice(start,length,3)];
     }
     
     /// <summary>
@@ -534,24 +534,24 @@ namespace CenterSpace.NMath.Matrix
     public void Resize( int rows, int cols )
     {
       FloatTriDiagMatrix result = new FloatTriDiagMatrix(rows, cols);
-      FloatVector v1, v2;
-      Slice s1 = new Slice(0, 1), s2 = Slice.All;
+      FloatVector newDiag, oldDiag;
+      Slice s = new Slice(0, 1), all = Slice.All;
       for (int i = -1; i <= 1; i++)
       {
         // taking full slices would keep us from adjusting the length
-        v1 = result.Diagonal(i);
-        v2 = Diagonal(i);
+        newDiag = result.Diagonal(i);
+        oldDiag = Diagonal(i);
         // Only the shorter of the two diagonal lengths is copied. A smaller size cuts the
         // diagonals short; a larger size leaves the added entries zero.
-        if (v1.Length <= v2.Length)
+        if (newDiag.Length <= oldDiag.Length)
         {
-          s1.Set(0, v1.Length, 1);
-          v1[s2] = v2[s1];
+          s.Set(0, newDiag.Length, 1);
+          newDiag[all] = oldDiag[s];
         }
         else
         {
-          s1.Set(0, v2.Length, 1);
-          v1[s1] = v2[s2];
+          s.Set(0, oldDiag.Length, 1);
+          newDiag[s] = oldDiag[all];
         }
       }
       // The new storage takes effect only after every band has been copied, since Diagonal(i)
@@ -619,7 +619,7 @@ namespace CenterSpace.NMath.Matrix
     // only used within private methods for internal diagonal slices
     Slice DiagonalSlice( int k )
     {
-      int start, stop;
+      int start, length;
       if ( k >= 0 )
       {
         // Only diagonals -1, 0 and 1 have storage; the public Diagonal method gives zero vectors
@@ -631,7 +631,7 @@ namespace CenterSpace.NMath.Matrix
             k, cols_);
           throw new System.IndexOutOfRangeException(msg);
         }
-        stop = rows_ < cols_ - k ? rows_ : cols_ - k;
+        length = rows_ < cols_ - k ? rows_ : cols_ - k;
         start = k == 0 ? 1 : 3;
       }
       else
@@ -643,10 +643,10 @@ namespace CenterSpace.NMath.Matrix
             k, rows_);
           throw new System.IndexOutOfRangeException(msg);
         }
-        stop = cols_ < rows_ + k ? cols_ : rows_ + k;
+        length = cols_ < rows_ + k ? cols_ : rows_ + k;
         start = 2;
       }
-      return new Slice(start, stop, 3);
+      return new Slice(start, length, 3);
     }
 
     #endregion
