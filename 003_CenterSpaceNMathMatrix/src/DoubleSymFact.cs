@@ -273,7 +273,7 @@ namespace CenterSpace.NMath.Matrix
       if ( estimateCond )
         oneNorm_ = MatrixFunctions.OneNorm( A );
       else
-        oneNorm_ = (double)-1.0; ;
+        oneNorm_ = -1.0;
 
       // The factorization works in place, so A is cloned to leave the caller's matrix unchanged.
       factorization_ = (DoubleSymmetricMatrix)A.Clone();
