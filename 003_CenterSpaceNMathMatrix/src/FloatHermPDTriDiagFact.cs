@@ -176,9 +176,7 @@ namespace CenterSpace.NMath.Matrix
 
       // The unit-diagonal factors have determinant 1, so det(A) is the product of D's diagonal,
       // e.g. D = (2, 3) gives 6.
-      FloatComplex prod = new FloatComplex(NMathFunctions.Product(d_));
-
-      return prod;
+      return new FloatComplex(NMathFunctions.Product(d_));
     }
 
     /// <summary>
