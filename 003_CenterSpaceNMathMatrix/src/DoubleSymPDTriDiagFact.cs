@@ -142,12 +142,12 @@ namespace CenterSpace.NMath.Matrix
 
           // Solving against the identity gives A inverse column by column. The size is n by n
           // because Rows and Cols both come from the diagonal length.
-          DoubleMatrix X = new DoubleMatrix(Rows, Cols);
+          DoubleMatrix I = new DoubleMatrix(Rows, Cols);
             
           // create the indentity matrix
-          X.Diagonal().Set(Slice.All, 1.0);
+          I.Diagonal().Set(Slice.All, 1.0);
 
-          return Solve(X);
+          return Solve(I);
         }
 
         /// <summary>

@@ -162,11 +162,11 @@ namespace CenterSpace.NMath.Matrix
         throw new SingularMatrixException(
           "Attempted to invert with an invalid factorization.");
 
-      FloatComplexMatrix x = new FloatComplexMatrix(Rows, Cols);
+      FloatComplexMatrix I = new FloatComplexMatrix(Rows, Cols);
       // Solving against the identity gives the inverse one column at a time.
-      x.Diagonal().Set(Slice.All, 1.0f);
+      I.Diagonal().Set(Slice.All, 1.0f);
 
-      return Solve(x);
+      return Solve(I);
     }
 
     /// <summary>
