@@ -179,14 +179,14 @@ namespace CenterSpace.NMath.Matrix
 
       // Row HalfBandwidth of the factored band holds the Cholesky diagonal. The determinant is the
       // product of its squares, e.g. a diagonal of 2 and 3 gives 4*9 = 36.
-      FloatComplexVector prod = luFact_.Row(halfBandwidth_);
-      FloatComplex retVal = 1.0f;
-      for (int i = 0; i < prod.Length; i++)
+      FloatComplexVector d = luFact_.Row(halfBandwidth_);
+      FloatComplex det = 1.0f;
+      for (int i = 0; i < d.Length; i++)
       {
-        retVal *= prod[i] * prod[i];
+        det *= d[i] * d[i];
       }
 
-      return retVal;
+      return det;
     }
 
     /// <summary>
