@@ -290,16 +290,16 @@ public class DoubleSymPDBandFact : ICloneable, ISerializable
 	/// </returns>
    public object Clone()
 	{
-		DoubleSymPDBandFact B = new DoubleSymPDBandFact();
+		DoubleSymPDBandFact copy = new DoubleSymPDBandFact();
 
 	   // The factor storage is cloned, so the copy and this factorization can be refactored
 	   // independently.
-	   B.luFact_ = (DoubleMatrix)luFact_.Clone();
-		B.halfBandwidth_ = halfBandwidth_;
-	   B.oneNorm_ = oneNorm_;
-	   B.info_ = info_;
+	   copy.luFact_ = (DoubleMatrix)luFact_.Clone();
+		copy.halfBandwidth_ = halfBandwidth_;
+	   copy.oneNorm_ = oneNorm_;
+	   copy.info_ = info_;
 
-		return B;
+		return copy;
 	}
 
    // Work function for the constructor and Factor. The one-norm used for the

@@ -304,14 +304,14 @@ public class DoubleSymPDFact : ICloneable, ISerializable
 	/// </returns>
    public object Clone()
 	{
-		DoubleSymPDFact B = new DoubleSymPDFact();
+		DoubleSymPDFact copy = new DoubleSymPDFact();
 
 	   // The factor is cloned so the copy and this factorization can be refactored independently.
-	   B.u_ = (DoubleSymmetricMatrix)u_.Clone();
-	   B.oneNorm_ = oneNorm_;
-	   B.info_ = info_;
+	   copy.u_ = (DoubleSymmetricMatrix)u_.Clone();
+	   copy.oneNorm_ = oneNorm_;
+	   copy.info_ = info_;
 
-		return B;
+		return copy;
 	}
 
    // Work function for the constructor and Factor. The one-norm used for the

@@ -224,13 +224,13 @@ namespace CenterSpace.NMath.Matrix
     /// <returns>A deep copy of the factorization.</returns>
     public Object Clone()
     {
-      FloatHermPDTriDiagFact A = new FloatHermPDTriDiagFact();
+      FloatHermPDTriDiagFact copy = new FloatHermPDTriDiagFact();
 
-      A.d_ = (FloatVector) d_.Clone();
-      A.e_ = (FloatComplexVector) e_.Clone();
-      A.oneNorm_ = oneNorm_;
-      A.info_ = info_;
-      return A;
+      copy.d_ = (FloatVector) d_.Clone();
+      copy.e_ = (FloatComplexVector) e_.Clone();
+      copy.oneNorm_ = oneNorm_;
+      copy.info_ = info_;
+      return copy;
     }
 
     #endregion Methods

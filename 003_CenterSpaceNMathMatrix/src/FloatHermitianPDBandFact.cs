@@ -237,13 +237,13 @@ namespace CenterSpace.NMath.Matrix
     /// <returns>A copy of this factorization.</returns>
     public Object Clone()
     {
-      FloatHermitianPDBandFact A = new FloatHermitianPDBandFact();
+      FloatHermitianPDBandFact copy = new FloatHermitianPDBandFact();
 
-      A.luFact_ = (FloatComplexMatrix)luFact_.Clone();
-      A.halfBandwidth_ = halfBandwidth_;
-      A.oneNorm_ = oneNorm_;
-      A.info_ = info_;
-      return A;
+      copy.luFact_ = (FloatComplexMatrix)luFact_.Clone();
+      copy.halfBandwidth_ = halfBandwidth_;
+      copy.oneNorm_ = oneNorm_;
+      copy.info_ = info_;
+      return copy;
     }
 
     #endregion Methods
