@@ -179,9 +179,9 @@ namespace CenterSpace.NMath.Matrix
 			
 			// Inversion works in place on a clone, so the factorization stays usable for later
 			// solves.
-			DoubleHermitianMatrix A = (DoubleHermitianMatrix)factorization_.Clone();
-			int info = MatrixDotNetBlas.InverseFromSymFact(A.Order, 
-				A.DataVector.DataBlock, ipiv_);
+			DoubleHermitianMatrix inverse = (DoubleHermitianMatrix)factorization_.Clone();
+			int info = MatrixDotNetBlas.InverseFromSymFact(inverse.Order, 
+				inverse.DataVector.DataBlock, ipiv_);
 			
 			if (info > 0) throw new SingularMatrixException("Attempted to invert a singular matrix.");
 			if (info < 0) 
@@ -189,7 +189,7 @@ namespace CenterSpace.NMath.Matrix
 				string msg = String.Format("Ivalid parameter in call to MatrixDotNetBlas.InverseFromSymPDFact: {0}",-info);
 				throw new NMathException(msg);
 			}
-			return A;       
+			return inverse;       
 		}
 		
 		/// <summary> Returns the determinant that is the product of the values in the diagonal of

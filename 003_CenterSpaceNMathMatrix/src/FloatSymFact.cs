@@ -116,8 +116,8 @@ namespace CenterSpace.NMath.Matrix
     public FloatVector Solve( FloatVector b ) 
     {
       // The vector is wrapped as a one-column matrix so that the matrix solve can be reused.
-      FloatMatrix A = new FloatMatrix( b );
-      FloatMatrix X = Solve(A);
+      FloatMatrix B = new FloatMatrix( b );
+      FloatMatrix X = Solve(B);
       return X.Col(0);
     }
 
@@ -130,8 +130,8 @@ namespace CenterSpace.NMath.Matrix
         throw new SingularMatrixException( "Attempted to invert an invalid factorization." );
       
       // The inverse is computed in place, so a clone is used to keep the factorization reusable.
-      FloatSymmetricMatrix A = (FloatSymmetricMatrix) factorization_.Clone();
-      int result = MatrixDotNetBlas.InverseFromSymFact( A.Order, A.DataVector.DataBlock, ipiv_ );
+      FloatSymmetricMatrix inverse = (FloatSymmetricMatrix) factorization_.Clone();
+      int result = MatrixDotNetBlas.InverseFromSymFact( inverse.Order, inverse.DataVector.DataBlock, ipiv_ );
       
       if ( result > 0 )
         throw new SingularMatrixException( "Attempted to invert a singular matrix." );
@@ -142,7 +142,7 @@ namespace CenterSpace.NMath.Matrix
         throw new NMathException( s );
       }
 
-      return A;
+      return inverse;
     }
 
     /// <summary>
