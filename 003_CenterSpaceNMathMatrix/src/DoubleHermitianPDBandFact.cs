@@ -293,7 +293,7 @@ namespace CenterSpace.NMath.Matrix
       int rowNum = 0;
       // Diagonals go from the top superdiagonal down to the main one; each is aligned to the right
       // end of its row, matching upper band layout. For example, with half-bandwidth 2, row 0
-      // holds diagonal 2 in columns n-2 through n-1.
+      // holds diagonal 2 in columns 2 through n-1.
       for ( i = A.HalfBandwidth; i >= 0; i-- )
       {
         DoubleComplexVector d = A.Diagonal( i );
