@@ -160,11 +160,11 @@ namespace CenterSpace.NMath.Matrix
         throw new SingularMatrixException(
           "Attempted to invert an invalid factorization.");      
 
-      FloatComplexMatrix x = new FloatComplexMatrix(Rows, Cols);
+      FloatComplexMatrix I = new FloatComplexMatrix(Rows, Cols);
       // Solving against the identity yields the dense inverse.
-      x.Diagonal().Set(Slice.All, 1.0f);
+      I.Diagonal().Set(Slice.All, 1.0f);
 
-      return Solve(x);
+      return Solve(I);
     }
 
     /// <summary>
@@ -176,9 +176,7 @@ namespace CenterSpace.NMath.Matrix
 
       // The unit-diagonal factors have determinant 1, so det(A) is the product of D's diagonal,
       // e.g. D = (2, 3) gives 6.
-      FloatComplex prod = new FloatComplex(NMathFunctions.Product(d_));
-
-      return prod;
+      return new FloatComplex(NMathFunctions.Product(d_));
     }
 
     /// <summary>
@@ -226,13 +224,13 @@ namespace CenterSpace.NMath.Matrix
     /// <returns>A deep copy of the factorization.</returns>
     public Object Clone()
     {
-      FloatHermPDTriDiagFact A = new FloatHermPDTriDiagFact();
+      FloatHermPDTriDiagFact copy = new FloatHermPDTriDiagFact();
 
-      A.d_ = (FloatVector) d_.Clone();
-      A.e_ = (FloatComplexVector) e_.Clone();
-      A.oneNorm_ = oneNorm_;
-      A.info_ = info_;
-      return A;
+      copy.d_ = (FloatVector) d_.Clone();
+      copy.e_ = (FloatComplexVector) e_.Clone();
+      copy.oneNorm_ = oneNorm_;
+      copy.info_ = info_;
+      return copy;
     }
 
     #endregion Methods

@@ -162,11 +162,11 @@ namespace CenterSpace.NMath.Matrix
         throw new SingularMatrixException(
           "Attempted to invert with an invalid factorization.");
 
-      FloatComplexMatrix x = new FloatComplexMatrix(Rows, Cols);
+      FloatComplexMatrix I = new FloatComplexMatrix(Rows, Cols);
       // Solving against the identity gives the inverse one column at a time.
-      x.Diagonal().Set(Slice.All, 1.0f);
+      I.Diagonal().Set(Slice.All, 1.0f);
 
-      return Solve(x);
+      return Solve(I);
     }
 
     /// <summary>
@@ -179,14 +179,14 @@ namespace CenterSpace.NMath.Matrix
 
       // Row HalfBandwidth of the factored band holds the Cholesky diagonal. The determinant is the
       // product of its squares, e.g. a diagonal of 2 and 3 gives 4*9 = 36.
-      FloatComplexVector prod = luFact_.Row(halfBandwidth_);
-      FloatComplex retVal = 1.0f;
-      for (int i = 0; i < prod.Length; i++)
+      FloatComplexVector d = luFact_.Row(halfBandwidth_);
+      FloatComplex det = 1.0f;
+      for (int i = 0; i < d.Length; i++)
       {
-        retVal *= prod[i] * prod[i];
+        det *= d[i] * d[i];
       }
 
-      return retVal;
+      return det;
     }
 
     /// <summary>
@@ -237,13 +237,13 @@ namespace CenterSpace.NMath.Matrix
     /// <returns>A copy of this factorization.</returns>
     public Object Clone()
     {
-      FloatHermitianPDBandFact A = new FloatHermitianPDBandFact();
+      FloatHermitianPDBandFact copy = new FloatHermitianPDBandFact();
 
-      A.luFact_ = (FloatComplexMatrix)luFact_.Clone();
-      A.halfBandwidth_ = halfBandwidth_;
-      A.oneNorm_ = oneNorm_;
-      A.info_ = info_;
-      return A;
+      copy.luFact_ = (FloatComplexMatrix)luFact_.Clone();
+      copy.halfBandwidth_ = halfBandwidth_;
+      copy.oneNorm_ = oneNorm_;
+      copy.info_ = info_;
+      return copy;
     }
 
     #endregion Methods
