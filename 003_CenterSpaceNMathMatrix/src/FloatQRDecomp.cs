@@ -588,13 +588,13 @@ public class FloatQRDecomp : Object, ICloneable, ISerializable
   internal void Factor( bool pivot )
   {
     // use lapack routines to perform QR decomposition on QR_ 
-    int j;
+    int info;
     // The return code from the factorization routine is not checked.
     if (pivot)
-      j = MatrixDotNetBlas.QRDecompWithPivoting( QR_.Rows, QR_.Cols, 
+      info = MatrixDotNetBlas.QRDecompWithPivoting( QR_.Rows, QR_.Cols, 
         QR_.DataBlock, QR_.Rows, jpvt_, tau_.DataBlock );
     else
-      j = MatrixDotNetBlas.QRDecomp( QR_.Rows, QR_.Cols, 
+      info = MatrixDotNetBlas.QRDecomp( QR_.Rows, QR_.Cols, 
         QR_.DataBlock, QR_.Rows, tau_.DataBlock );
   }
 
