@@ -130,7 +130,7 @@ public class DoubleQRDecomp : System.ICloneable,
         get
         {
             // Q has only as many columns as there are reflectors, min(rows, cols).
-            int rowCount = (QR_.Rows < QR_.Cols ? QR_.Rows : QR_.Cols);
+            int minDim = (QR_.Rows < QR_.Cols ? QR_.Rows : QR_.Cols);
             if ( Q_ == null )
             {
                 // The Q build overwrites its matrix, so it works on a copy to keep the packed
@@ -138,13 +138,13 @@ public class DoubleQRDecomp : System.ICloneable,
                 Q_ = (DoubleMatrix)QR_.Clone(); 
 
                 MatrixDotNetBlas.GetQFromQR(
-                    Q_.Rows, rowCount, tau_.Length, Q_.DataBlock, 
+                    Q_.Rows, minDim, tau_.Length, Q_.DataBlock, 
                     Q_.Rows, tau_.DataBlock );
             }
             // Set up a slice including all the rows and only as many columns as 
             // rows in the factorized matrix.
             Slice Block = new Slice(0, Q_.Rows);
-            Slice Sq = new Slice(0, rowCount);
+            Slice Sq = new Slice(0, minDim);
 
             return Q_[Block, Sq];
         }
