@@ -358,9 +358,9 @@ namespace CenterSpace.NMath.Matrix
                                            M.Rows, M.Cols );
 
       DoubleComplexMatrix result = new DoubleComplexMatrix( QR_.Rows, M.Cols );
-      Slice bothRows = new Slice(0, M.Rows);
+      Slice topRows = new Slice(0, M.Rows);
 
-      result[bothRows, Slice.All] = M;
+      result[topRows, Slice.All] = M;
       // Applies Q in place to the padded copy.
       QM( result, 'N' );
 

@@ -215,8 +215,8 @@ namespace CenterSpace.NMath.Matrix
 
       FloatComplexMatrix expandedM = new FloatComplexMatrix( QR_.Rows, M.Cols );
       // Copies M into the top M.Rows rows of expandedM; the remaining rows stay zero.
-      Slice leftCols = new Slice( 0, M.Rows );
-      expandedM[leftCols, Slice.All] = M;
+      Slice topRows = new Slice( 0, M.Rows );
+      expandedM[topRows, Slice.All] = M;
 
       // expandedM must have QR_.Rows rows, because the reflectors act on vectors of that length.
       QM( expandedM, 'N' );
