@@ -240,15 +240,13 @@ namespace CenterSpace.NMath.Matrix
     public FloatComplexVector Qx(FloatComplexVector x)
     {
       FloatComplexMatrix xM = new FloatComplexMatrix( x );
-      FloatComplexMatrix r = QM( xM );
-      return r.Col(0);
+      return QM( xM ).Col(0);
     }
     
     public FloatComplexVector QTx(FloatComplexVector x)
     {
       FloatComplexMatrix xM = new FloatComplexMatrix( x );
-      FloatComplexMatrix r = QTM( xM );
-      return r.Col(0);
+      return QTM( xM ).Col(0);
     }
 
     public FloatComplexVector Rx(FloatComplexVector x)
