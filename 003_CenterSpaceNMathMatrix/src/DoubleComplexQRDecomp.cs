@@ -413,8 +413,8 @@ namespace CenterSpace.NMath.Matrix
     {
       // Wraps x as a one-column matrix, so the size rules of QM apply. The length of x must be
       // min(Rows, Cols).
-      DoubleComplexMatrix composition = new DoubleComplexMatrix( x );
-      return QM( composition ).Col( 0 );
+      DoubleComplexMatrix xM = new DoubleComplexMatrix( x );
+      return QM( xM ).Col( 0 );
     }
 
     /// <summary>
@@ -433,8 +433,8 @@ namespace CenterSpace.NMath.Matrix
     public DoubleComplexVector QTx( DoubleComplexVector x )
     {
       // The length of x must be Rows, as QTM requires.
-      DoubleComplexMatrix composition = new DoubleComplexMatrix( x );
-      return QTM( composition ).Col( 0 );
+      DoubleComplexMatrix xM = new DoubleComplexMatrix( x );
+      return QTM( xM ).Col( 0 );
     }
 
 
