@@ -62,13 +62,13 @@ namespace CenterSpace.NMath.Matrix
       int[] IndiciesToPivot = new int[A.Cols];
       if ( pivoting_ )
       {
-        int v;
+        int index;
         for ( int i = 0; i < initialIndicies_.Count; i++ )
         {
-         v = (int)initialIndicies_[i];
-         if ( v < A.Cols )
+         index = (int)initialIndicies_[i];
+         if ( index < A.Cols )
          {
-           IndiciesToPivot[v] = 1;
+           IndiciesToPivot[index] = 1;
          }
         }
       }
