@@ -186,8 +186,8 @@ namespace CenterSpace.NMath.Matrix
                                    Rows, Cols, b.Length );
 
       // Computes x = P R^-1 Q^H b. RInvx throws SingularMatrixException for a wide matrix.
-      DoubleComplexVector y = decomp_.QTx( b );
-      soln_ = decomp_.Px( decomp_.RInvx( y ) );
+      DoubleComplexVector QTb = decomp_.QTx( b );
+      soln_ = decomp_.Px( decomp_.RInvx( QTb ) );
 
       return soln_;
     }

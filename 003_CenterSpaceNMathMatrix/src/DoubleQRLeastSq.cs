@@ -148,8 +148,8 @@ namespace CenterSpace.NMath.Matrix
       }
       // Applies Q transpose to b, then the inverse of R, then the column permutation. The result
       // is kept so that ResidualVector can rebuild A times it.
-      DoubleVector temp = decomp_.QTx(b);
-      soln_ = decomp_.Px(decomp_.RInvx(temp));
+      DoubleVector QTb = decomp_.QTx(b);
+      soln_ = decomp_.Px(decomp_.RInvx(QTb));
 
       return soln_;
     }

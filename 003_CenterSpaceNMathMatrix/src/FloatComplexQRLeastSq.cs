@@ -100,8 +100,8 @@ namespace CenterSpace.NMath.Matrix
 
       // Solves in three steps: apply Q to the conjugate-transposed right side, back-solve with R,
       // then undo the column permutation. RInvx throws for wide matrices.
-      FloatComplexVector bt = decomp_.QTx( b );
-      soln_ = decomp_.Px( decomp_.RInvx(bt) );
+      FloatComplexVector QTb = decomp_.QTx( b );
+      soln_ = decomp_.Px( decomp_.RInvx(QTb) );
 
       return soln_;
     }
