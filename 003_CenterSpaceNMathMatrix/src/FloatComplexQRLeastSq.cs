@@ -98,7 +98,7 @@ namespace CenterSpace.NMath.Matrix
         throw new MismatchedSizeException( "Solve QR Least Squares.",
                                            Rows, Cols, b.Length );
 
-      // Solves in three steps: apply Q to the conjugate-transposed right side, back-solve with R,
+      // Solves in three steps: apply the conjugate transpose of Q to the right side, back-solve with R,
       // then undo the column permutation. RInvx throws for wide matrices.
       FloatComplexVector QTb = decomp_.QTx( b );
       soln_ = decomp_.Px( decomp_.RInvx(QTb) );
