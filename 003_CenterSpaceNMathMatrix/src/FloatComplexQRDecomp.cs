@@ -215,8 +215,8 @@ namespace CenterSpace.NMath.Matrix
 
       FloatComplexMatrix expandedM = new FloatComplexMatrix( QR_.Rows, M.Cols );
       // Copies M into the top M.Rows rows of expandedM; the remaining rows stay zero.
-      Slice leftCols = new Slice( 0, M.Rows );
-      expandedM[leftCols, Slice.All] = M;
+      Slice topRows = new Slice( 0, M.Rows );
+      expandedM[topRows, Slice.All] = M;
 
       // expandedM must have QR_.Rows rows, because the reflectors act on vectors of that length.
       QM( expandedM, 'N' );
@@ -240,15 +240,13 @@ namespace CenterSpace.NMath.Matrix
     public FloatComplexVector Qx(FloatComplexVector x)
     {
       FloatComplexMatrix xM = new FloatComplexMatrix( x );
-      FloatComplexMatrix r = QM( xM );
-      return r.Col(0);
+      return QM( xM ).Col(0);
     }
     
     public FloatComplexVector QTx(FloatComplexVector x)
     {
       FloatComplexMatrix xM = new FloatComplexMatrix( x );
-      FloatComplexMatrix r = QTM( xM );
-      return r.Col(0);
+      return QTM( xM ).Col(0);
     }
 
     public FloatComplexVector Rx(FloatComplexVector x)
