@@ -293,12 +293,12 @@ namespace CenterSpace.NMath.Matrix
                 }
                 else
                 {
-                    char jobz = 'S';
-                    char jobu = 'N';
+                    char jobu = 'S';
+                    char jobvt = 'N';
                     leftVectors = new FloatMatrix( A.Rows, r );
                     rightVectors = new FloatMatrix( 0, 0 );
 
-                    info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobz ), (sbyte)( jobu ),
+                    info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobu ), (sbyte)( jobvt ),
                       B.Rows, B.Cols, B.DataBlock, B.Rows,
                       singularValues_.DataBlock,
                       leftVectors.DataBlock, leftVectors.Rows,
@@ -308,14 +308,14 @@ namespace CenterSpace.NMath.Matrix
             else if( !computeLeftVectors && computeRightVectors == true && !computeFull )
             {
                 char jobu = 'N';
-                char jobz = 'S';
+                char jobvt = 'S';
                 leftVectors = new FloatMatrix( 0, 0 );
 
 
                 // With 'S', only r rows of V' are produced.
                 rightVectors = new FloatMatrix( r, A.Cols );
 
-                info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobu ), (sbyte)( jobz ),
+                info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobu ), (sbyte)( jobvt ),
                   B.Rows, B.Cols, B.DataBlock, B.Rows,
                   singularValues_.DataBlock,
                   leftVectors.DataBlock, leftVectors.Rows,
@@ -353,12 +353,12 @@ namespace CenterSpace.NMath.Matrix
                 }
                 else
                 {
-                    char jobz = 'A';
-                    char jobu = 'N';
+                    char jobu = 'A';
+                    char jobvt = 'N';
                     leftVectors = new FloatMatrix( A.Rows, A.Rows );
                     rightVectors = new FloatMatrix( 0, 0 );
 
-                    info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobz ), (sbyte)( jobu ),
+                    info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobu ), (sbyte)( jobvt ),
                       B.Rows, B.Cols, B.DataBlock, B.Rows,
                       singularValues_.DataBlock,
                       leftVectors.DataBlock, leftVectors.Rows,
@@ -368,11 +368,11 @@ namespace CenterSpace.NMath.Matrix
             else if( !computeLeftVectors && computeRightVectors == true && computeFull == true )
             {
                 char jobu = 'N';
-                char jobz = 'A';
+                char jobvt = 'A';
                 leftVectors = new FloatMatrix( 0, 0 );
                 rightVectors = new FloatMatrix( A.Cols, A.Cols );
 
-                info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobu ), (sbyte)( jobz ),
+                info_ = MatrixKernel.MatrixDotNetBlas.SVDFromGeneral( (sbyte)( jobu ), (sbyte)( jobvt ),
                   B.Rows, B.Cols, B.DataBlock, B.Rows,
                   singularValues_.DataBlock,
                   leftVectors.DataBlock, leftVectors.Rows,
