@@ -156,12 +156,12 @@ namespace CenterSpace.NMath.Matrix
       // values only; a coefficient whose value is zero (rank deficiency or truncation) stays zero.
       // If U-transpose b = (6, 2) and s = (3, 0), the coefficients are (2, 0) before multiplying by V.
       int rank = Rank;
-      DoubleVector temp =
+      DoubleVector coefficients =
         NMathFunctions.TransposeProduct(decomp_.LeftVectors, b);
-      for (int i = 0; i < temp.Length; i++)
-        temp[i] = i < rank ? temp[i] / decomp_.SingularValues[i] : 0;
+      for (int i = 0; i < coefficients.Length; i++)
+        coefficients[i] = i < rank ? coefficients[i] / decomp_.SingularValues[i] : 0;
       soln_ =
-        NMathFunctions.Product(decomp_.RightVectors, temp);
+        NMathFunctions.Product(decomp_.RightVectors, coefficients);
 
       return soln_;
     }

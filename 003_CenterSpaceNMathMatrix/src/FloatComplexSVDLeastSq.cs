@@ -338,15 +338,15 @@ namespace CenterSpace.NMath.Matrix
          // U^H b has one entry per column of U: the number of singular values in a thin
          // decomposition, or the number kept after truncation.
          int rank = Rank;
-         FloatComplexVector tmp1 = 
+         FloatComplexVector coefficients = 
             NMathFunctions.ConjTransposeProduct( decomp_.LeftVectors, b );
          // x = V (U^H b ./ s) over the nonzero singular values; an entry paired with a zero value
          // (rank deficiency or truncation) stays zero. Example: U = I,
          // V = I, s = {2, 0}, b = {2, 8} gives x = {1, 0}.
-         for ( int i = 0; i < tmp1.Length; i++ )
-            tmp1[i] = i < rank ? tmp1[i] / decomp_.SingularValues[i] : 0.0F;
+         for ( int i = 0; i < coefficients.Length; i++ )
+            coefficients[i] = i < rank ? coefficients[i] / decomp_.SingularValues[i] : 0.0F;
          soln_ = 
-           NMathFunctions.Product( decomp_.RightVectors, tmp1 );
+           NMathFunctions.Product( decomp_.RightVectors, coefficients );
 
          return soln_;
       } 

@@ -145,10 +145,10 @@ namespace CenterSpace.NMath.Matrix
             // counts them); an entry paired with a zero value stays zero. For example, s = (4, 0)
             // and U'b = (8, 2) give (2, 0) before multiplying by V.
             int rank = Rank;
-            FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.LeftVectors, b );
-            for( int i = 0; i < xvec.Length; i++ )
-                xvec[ i ] = i < rank ? xvec[ i ] / decomp_.SingularValues[ i ] : 0;
-            soln_ = NMathFunctions.Product( decomp_.RightVectors, xvec );
+            FloatVector coefficients = NMathFunctions.TransposeProduct( decomp_.LeftVectors, b );
+            for( int i = 0; i < coefficients.Length; i++ )
+                coefficients[ i ] = i < rank ? coefficients[ i ] / decomp_.SingularValues[ i ] : 0;
+            soln_ = NMathFunctions.Product( decomp_.RightVectors, coefficients );
             return soln_;
         }
 
