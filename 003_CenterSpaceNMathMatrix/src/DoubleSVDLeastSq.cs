@@ -179,11 +179,11 @@ namespace CenterSpace.NMath.Matrix
       // Rebuilds A x as U (s * V-transpose x) from the last stored solution, with the values
       // that pair with the columns V keeps after truncation. b should match the right-hand side
       // given to Solve.
-      DoubleVector temp =
+      DoubleVector sVTx =
         NMathFunctions.TransposeProduct(decomp_.RightVectors, soln_) *
         decomp_.SingularValues[new Slice(0, decomp_.RightVectors.Cols)];
 
-      return NMathFunctions.Product(decomp_.LeftVectors, temp) - b;
+      return NMathFunctions.Product(decomp_.LeftVectors, sVTx) - b;
     }
 
 

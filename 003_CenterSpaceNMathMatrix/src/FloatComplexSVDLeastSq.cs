@@ -367,16 +367,16 @@ namespace CenterSpace.NMath.Matrix
          // really returns the complex conjgate of V'.
          // Using the documentation to calculate this incorrectly
          // leads to a mathematically inccorrect solution.
-         FloatComplexVector tmp1 = 
+         FloatComplexVector VHx = 
             NMathFunctions.ConjTransposeProduct( decomp_.RightVectors, soln_ );
          // Only the values that pair with the columns V keeps after truncation take part.
-         FloatComplexVector tmp2 = tmp1 * (FloatComplexVector)decomp_.SingularValues[
+         FloatComplexVector sVHx = VHx * (FloatComplexVector)decomp_.SingularValues[
             new Slice( 0, decomp_.RightVectors.Cols ) ];
-         FloatComplexVector tmp3 = 
-            NMathFunctions.Product( decomp_.LeftVectors, tmp2 );
+         FloatComplexVector Ax = 
+            NMathFunctions.Product( decomp_.LeftVectors, sVHx );
 
          // The sign is A x minus b, matching the class description.
-         return tmp3 - b;
+         return Ax - b;
       }
 
       /// <summary>

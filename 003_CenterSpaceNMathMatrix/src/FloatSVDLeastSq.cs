@@ -161,9 +161,9 @@ namespace CenterSpace.NMath.Matrix
         {
             // A·x is rebuilt as U·(s ∘ V'x) from the last soln_, so this is only valid after
             // Solve; s is cut to the columns V keeps after truncation.
-            FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.RightVectors, soln_ ) *
+            FloatVector sVTx = NMathFunctions.TransposeProduct( decomp_.RightVectors, soln_ ) *
                 decomp_.SingularValues[ new Slice( 0, decomp_.RightVectors.Cols ) ];
-            return NMathFunctions.Product( decomp_.LeftVectors, xvec ) - b;
+            return NMathFunctions.Product( decomp_.LeftVectors, sVTx ) - b;
         }
 
 
