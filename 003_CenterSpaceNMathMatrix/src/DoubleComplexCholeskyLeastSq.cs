@@ -209,19 +209,19 @@ namespace CenterSpace.NMath.Matrix
     /// </summary>
     public object Clone() 
     {
-      DoubleComplexCholeskyLeastSq dcp = new DoubleComplexCholeskyLeastSq();
+      DoubleComplexCholeskyLeastSq copy = new DoubleComplexCholeskyLeastSq();
 
-      dcp.AT_ = (DoubleComplexMatrix) AT_.Clone();
+      copy.AT_ = (DoubleComplexMatrix) AT_.Clone();
 
       // An empty solution is given a fresh empty vector instead of being cloned.
       if (soln_.Length > 0) 
-        dcp.soln_ = (DoubleComplexVector) soln_.Clone();
+        copy.soln_ = (DoubleComplexVector) soln_.Clone();
       else
-        dcp.soln_ = new DoubleComplexVector(0);
+        copy.soln_ = new DoubleComplexVector(0);
 
-      dcp.choleskyFact_ = (DoubleHermitianPDFact) choleskyFact_.Clone();
+      copy.choleskyFact_ = (DoubleHermitianPDFact) choleskyFact_.Clone();
 
-      return dcp;
+      return copy;
     }
     #endregion
 
