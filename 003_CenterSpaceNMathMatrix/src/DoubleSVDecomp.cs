@@ -239,12 +239,9 @@ namespace CenterSpace.NMath.Matrix
     {
       get
       {
-        int fail = 0;
         // Zero means success. Factor already throws on negative codes, so only a positive code
         // from the routine, meaning it did not converge, reaches this point.
-        if (info_ != 0)
-          fail = 1;
-        return (fail != 0);
+        return (info_ != 0);
       }
     }
 
