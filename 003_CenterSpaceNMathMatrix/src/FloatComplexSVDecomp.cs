@@ -634,8 +634,8 @@ namespace CenterSpace.NMath.Matrix
          }
          else
          {
-            // Reached only when computeFull is true without left or right vectors, or for a flag
-            // combination not handled above.
+            // Not reached: the branches above handle every flag combination, computeFull without
+            // left or right vectors included.
             throw new NMathException( "Unrecoverable error in " +
              "FloatComplexSVDecomp Factor method." );
          }

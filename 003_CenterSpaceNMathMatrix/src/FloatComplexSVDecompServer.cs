@@ -191,7 +191,7 @@ namespace CenterSpace.NMath.Matrix
       public FloatComplexSVDecomp GetDecomp( FloatComplexMatrix A )
       {
          // The flags are passed through as they stand; with computeFull set and no vector sets
-         // requested, the decomposition constructor throws.
+         // requested, only the singular values are computed.
          FloatComplexSVDecomp decomp = 
             new FloatComplexSVDecomp( A, computeLeftVectors_, 
                                       computeRightVectors_, 

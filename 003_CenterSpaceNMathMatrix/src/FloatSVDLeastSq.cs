@@ -5,7 +5,7 @@ using CenterSpace.NMath.Core;
 namespace CenterSpace.NMath.Matrix
 {
     /// <summary>
-    /// Least-squares solver built on an SVD. It needs full column rank and caches the last solution
+    /// Least-squares solver built on an SVD. It skips zero singular values and caches the last solution
     /// for the residual methods.
     /// </summary>
     [Serializable]
@@ -80,7 +80,7 @@ namespace CenterSpace.NMath.Matrix
 
 
         /// <summary>
-        /// This matches the requirement Solve enforces, plus a check that there are at least as
+        /// True for full column rank (Rank equals Cols), plus a check that there are at least as
         /// many rows as columns.
         /// </summary>
         public bool IsGood
