@@ -127,7 +127,7 @@ namespace CenterSpace.NMath.Matrix
     {
         // The cloned conjugate transpose A^H is kept for Solve and ResidualVector, so later
         // changes to the caller's A do not affect this object.
-        AT_ = A.ConjTranspose().Clone();
+        AT_ = (DoubleComplexMatrix)A.ConjTranspose().Clone();
 
         // This forms the normal equations matrix A^H*A, which is N-by-N for an M-by-N matrix A and
         // Hermitian.
@@ -211,11 +211,11 @@ namespace CenterSpace.NMath.Matrix
     {
       DoubleComplexCholeskyLeastSq copy = new DoubleComplexCholeskyLeastSq();
 
-      copy.AT_ = AT_.Clone();
+      copy.AT_ = (DoubleComplexMatrix) AT_.Clone();
 
       // An empty solution is given a fresh empty vector instead of being cloned.
       if (soln_.Length > 0) 
-        copy.soln_ = soln_.Clone();
+        copy.soln_ = (DoubleComplexVector) soln_.Clone();
       else
         copy.soln_ = new DoubleComplexVector(0);
 

@@ -247,7 +247,7 @@ public class DoubleComplexSVDLeastSq : ICloneable, ISerializable
     solver.decomp_ = (DoubleComplexSVDecomp)decomp_.Clone();
     // A zero-length solution is recreated rather than cloned.
     if ( soln_.Length > 0 )
-      solver.soln_ = soln_.Clone();
+      solver.soln_ = (DoubleComplexVector)soln_.Clone();
     else
       solver.soln_ = new DoubleComplexVector( 0 );
 

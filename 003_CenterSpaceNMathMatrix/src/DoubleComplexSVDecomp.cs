@@ -187,9 +187,9 @@ public class DoubleComplexSVDecomp : ICloneable, ISerializable
     decomp.rows_ = rows_;
     decomp.cols_ = cols_;
 
-    decomp.leftVectors_ = leftVectors_.Clone();
-    decomp.rightVectors_ = rightVectors_.Clone();
-    decomp.singularValues_ = singularValues_.Clone();
+    decomp.leftVectors_ = (DoubleComplexMatrix)leftVectors_.Clone();
+    decomp.rightVectors_ = (DoubleComplexMatrix)rightVectors_.Clone();
+    decomp.singularValues_ = (DoubleVector)singularValues_.Clone();
     decomp.info_ = info_;
 
     return decomp;
@@ -223,7 +223,7 @@ public class DoubleComplexSVDecomp : ICloneable, ISerializable
 
     // The LAPACK-style routines overwrite their input matrix, so a copy is passed to keep A
     // unchanged.
-    DoubleComplexMatrix b = A.Clone();
+    DoubleComplexMatrix b = (DoubleComplexMatrix)A.Clone();
     singularValues_ = new DoubleVector(min);
 
     // 8 cases

@@ -219,7 +219,7 @@ namespace CenterSpace.NMath.Matrix
 
       // The copy never shares the solution vector with this instance.
       if (soln_.Length > 0)
-        copy.soln_ = soln_.Clone();
+        copy.soln_ = (DoubleVector)soln_.Clone();
       else
         copy.soln_ = new DoubleVector(0);
 

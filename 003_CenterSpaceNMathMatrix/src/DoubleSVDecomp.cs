@@ -323,9 +323,9 @@ namespace CenterSpace.NMath.Matrix
       DoubleSVDecomp copy = new DoubleSVDecomp();
       copy.rows_ = rows_;
       copy.cols_ = cols_;
-      copy.leftVectors_ = leftVectors_.Clone();
-      copy.rightVectors_ = rightVectors_.Clone();
-      copy.singularValues_ = singularValues_.Clone();
+      copy.leftVectors_ = (DoubleMatrix)leftVectors_.Clone();
+      copy.rightVectors_ = (DoubleMatrix)rightVectors_.Clone();
+      copy.singularValues_ = (DoubleVector)singularValues_.Clone();
       copy.info_ = info_;
       return copy;
     }
@@ -345,7 +345,7 @@ namespace CenterSpace.NMath.Matrix
 
       DoubleMatrix leftVectors, rightVectors;
       // LAPACK overwrites the array it factors, so a copy is passed to leave A unchanged.
-      DoubleMatrix temp = A.Clone();
+      DoubleMatrix temp = (DoubleMatrix)A.Clone();
 
       singularValues_ = new DoubleVector(n);
 

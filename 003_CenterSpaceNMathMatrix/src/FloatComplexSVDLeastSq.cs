@@ -419,7 +419,7 @@ namespace CenterSpace.NMath.Matrix
          // An empty solution gets a fresh empty vector instead of a clone.
          if ( soln_.Length > 0 )
          {
-            lsq.soln_ = soln_.Clone();
+            lsq.soln_ = (FloatComplexVector)soln_.Clone();
          }
          else
          {

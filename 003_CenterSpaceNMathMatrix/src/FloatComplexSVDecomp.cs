@@ -363,9 +363,9 @@ namespace CenterSpace.NMath.Matrix
          svd.cols_  = cols_;
          // Clone calls below assume Factor or deserialization has run; on an object built by the
          // default constructor these fields are null.
-         svd.leftVectors_ = leftVectors_.Clone();
-         svd.rightVectors_ = rightVectors_.Clone();
-         svd.singularValues_ = singularValues_.Clone();
+         svd.leftVectors_ = (FloatComplexMatrix)leftVectors_.Clone();
+         svd.rightVectors_ = (FloatComplexMatrix)rightVectors_.Clone();
+         svd.singularValues_ = (FloatVector)singularValues_.Clone();
          svd.info_ = info_;
 
          return svd;
@@ -410,7 +410,7 @@ namespace CenterSpace.NMath.Matrix
          FloatComplexMatrix u, v;
          // LAPACK overwrites its input matrix, so the work is done on a copy and the caller's A is
          // left unchanged.
-         FloatComplexMatrix B = A.Clone();
+         FloatComplexMatrix B = (FloatComplexMatrix)A.Clone();
          // Example: a 5 by 3 matrix gives min = 3, so there are 3 singular values and thin U is 5
          // by 3.
          int min = A.Rows < A.Cols ? A.Rows : A.Cols;

@@ -187,7 +187,7 @@ namespace CenterSpace.NMath.Matrix
             FloatSVDLeastSq clone = new FloatSVDLeastSq();
             clone.decomp_ = (FloatSVDecomp)decomp_.Clone();
             if( soln_.Length > 0 )
-                clone.soln_ = soln_.Clone();
+                clone.soln_ = (FloatVector)soln_.Clone();
             else
                 clone.soln_ = new FloatVector( 0 );
             return clone;

@@ -218,9 +218,9 @@ namespace CenterSpace.NMath.Matrix
 
             clone.rows_ = rows_;
             clone.cols_ = cols_;
-            clone.leftVectors_ = leftVectors_.Clone();
-            clone.rightVectors_ = rightVectors_.Clone();
-            clone.singularValues_ = singularValues_.Clone();
+            clone.leftVectors_ = (FloatMatrix)leftVectors_.Clone();
+            clone.rightVectors_ = (FloatMatrix)rightVectors_.Clone();
+            clone.singularValues_ = (FloatVector)singularValues_.Clone();
             clone.info_ = info_;
 
             return clone;
@@ -252,7 +252,7 @@ namespace CenterSpace.NMath.Matrix
             int r = ( A.Rows < A.Cols ) ? A.Rows : A.Cols;
 
             FloatMatrix leftVectors, rightVectors;
-            FloatMatrix B = A.Clone();
+            FloatMatrix B = (FloatMatrix)( A.Clone() );
             singularValues_ = new FloatVector( r );
 
             if( computeLeftVectors && computeRightVectors == true && !computeFull )
