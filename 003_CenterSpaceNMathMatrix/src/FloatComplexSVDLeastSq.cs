@@ -338,15 +338,15 @@ namespace CenterSpace.NMath.Matrix
          // U^H b has one entry per column of U: the number of singular values in a thin
          // decomposition, or the number kept after truncation.
          int rank = Rank;
-         FloatComplexVector tmp1 = 
+         FloatComplexVector coefficients = 
             NMathFunctions.ConjTransposeProduct( decomp_.LeftVectors, b );
          // x = V (U^H b ./ s) over the nonzero singular values; an entry paired with a zero value
          // (rank deficiency or truncation) stays zero. Example: U = I,
          // V = I, s = {2, 0}, b = {2, 8} gives x = {1, 0}.
-         for ( int i = 0; i < tmp1.Length; i++ )
-            tmp1[i] = i < rank ? tmp1[i] / decomp_.SingularValues[i] : 0.0F;
+         for ( int i = 0; i < coefficients.Length; i++ )
+            coefficients[i] = i < rank ? coefficients[i] / decomp_.SingularValues[i] : 0.0F;
          soln_ = 
-           NMathFunctions.Product( decomp_.RightVectors, tmp1 );
+           NMathFunctions.Product( decomp_.RightVectors, coefficients );
 
          return soln_;
       } 
@@ -367,16 +367,16 @@ namespace CenterSpace.NMath.Matrix
          // really returns the complex conjgate of V'.
          // Using the documentation to calculate this incorrectly
          // leads to a mathematically inccorrect solution.
-         FloatComplexVector tmp1 = 
+         FloatComplexVector VHx = 
             NMathFunctions.ConjTransposeProduct( decomp_.RightVectors, soln_ );
          // Only the values that pair with the columns V keeps after truncation take part.
-         FloatComplexVector tmp2 = tmp1 * (FloatComplexVector)decomp_.SingularValues[
+         FloatComplexVector sVHx = VHx * (FloatComplexVector)decomp_.SingularValues[
             new Slice( 0, decomp_.RightVectors.Cols ) ];
-         FloatComplexVector tmp3 = 
-            NMathFunctions.Product( decomp_.LeftVectors, tmp2 );
+         FloatComplexVector Ax = 
+            NMathFunctions.Product( decomp_.LeftVectors, sVHx );
 
          // The sign is A x minus b, matching the class description.
-         return tmp3 - b;
+         return Ax - b;
       }
 
       /// <summary>

@@ -5,7 +5,7 @@ using CenterSpace.NMath.Core;
 namespace CenterSpace.NMath.Matrix
 {
     /// <summary>
-    /// Least-squares solver built on an SVD. It needs full column rank and caches the last solution
+    /// Least-squares solver built on an SVD. It skips zero singular values and caches the last solution
     /// for the residual methods.
     /// </summary>
     [Serializable]
@@ -80,7 +80,7 @@ namespace CenterSpace.NMath.Matrix
 
 
         /// <summary>
-        /// This matches the requirement Solve enforces, plus a check that there are at least as
+        /// True for full column rank (Rank equals Cols), plus a check that there are at least as
         /// many rows as columns.
         /// </summary>
         public bool IsGood
@@ -145,10 +145,10 @@ namespace CenterSpace.NMath.Matrix
             // counts them); an entry paired with a zero value stays zero. For example, s = (4, 0)
             // and U'b = (8, 2) give (2, 0) before multiplying by V.
             int rank = Rank;
-            FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.LeftVectors, b );
-            for( int i = 0; i < xvec.Length; i++ )
-                xvec[ i ] = i < rank ? xvec[ i ] / decomp_.SingularValues[ i ] : 0;
-            soln_ = NMathFunctions.Product( decomp_.RightVectors, xvec );
+            FloatVector coefficients = NMathFunctions.TransposeProduct( decomp_.LeftVectors, b );
+            for( int i = 0; i < coefficients.Length; i++ )
+                coefficients[ i ] = i < rank ? coefficients[ i ] / decomp_.SingularValues[ i ] : 0;
+            soln_ = NMathFunctions.Product( decomp_.RightVectors, coefficients );
             return soln_;
         }
 
@@ -161,9 +161,9 @@ namespace CenterSpace.NMath.Matrix
         {
             // A·x is rebuilt as U·(s ∘ V'x) from the last soln_, so this is only valid after
             // Solve; s is cut to the columns V keeps after truncation.
-            FloatVector xvec = NMathFunctions.TransposeProduct( decomp_.RightVectors, soln_ ) *
+            FloatVector sVTx = NMathFunctions.TransposeProduct( decomp_.RightVectors, soln_ ) *
                 decomp_.SingularValues[ new Slice( 0, decomp_.RightVectors.Cols ) ];
-            return NMathFunctions.Product( decomp_.LeftVectors, xvec ) - b;
+            return NMathFunctions.Product( decomp_.LeftVectors, sVTx ) - b;
         }
 
 
