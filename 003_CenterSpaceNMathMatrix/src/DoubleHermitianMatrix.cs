@@ -115,7 +115,7 @@ namespace CenterSpace.NMath.Matrix
 
       // Rows*(Rows-1)/2 + Cols equals n(n+1)/2 because Rows equals Cols here; for n = 3 that is 3
       // + 3 = 6.
-      dataVector_ = (DoubleComplexVector) new FloatComplexVector( 
+      dataVector_ = new DoubleComplexVector( 
         A.Rows*(A.Rows-1)/2 +  A.Cols );
 
       order_ = A.Rows;
